@@ -1,0 +1,8 @@
+namespace eXplorer.Core
+{
+    public interface ISettingsManager
+    {
+        ApplicationSettings ReadSettings();
+        void SaveSettings(ApplicationSettings settings);
+    }
+}
