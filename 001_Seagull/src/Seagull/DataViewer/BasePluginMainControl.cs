@@ -10,18 +10,13 @@ using System.Security.Principal;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
 using DevExpress.Utils;
-using DevExpress.Utils.Menu;
-using DevExpress.Utils.Drawing;
-using DevExpress.LookAndFeel;
 using DevExpress.XtraEditors;
 using DevExpress.XtraBars;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Drawing;
 using DevExpress.XtraPrinting;
-using DevExpress.XtraPrinting.Native;
 
 using Seagull.BtSystem.UI;
 using Seagull.BtSystem.DevExpressUtil;
@@ -288,6 +283,7 @@ namespace Seagull.DataViewer
                     prtCmpLink.ShowPreviewDialog(this);
                 }
             }
+            IsExporting = false;
         }
 
         public virtual void OnPrePopulate()

@@ -11,7 +11,6 @@ using DevExpress.XtraEditors;
 using Seagull.BtSystem.DataAccess.SqlClient;
 using Seagull.BtSystem.BtStringResources;
 using Seagull.BtSystem.DevExpressUtil;
-using Seagull.BtSystem.Network;
 using Seagull.BtSystem.UI;
 
 using DevExpress.XtraGrid.Views.Grid;

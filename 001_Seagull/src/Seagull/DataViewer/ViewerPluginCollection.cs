@@ -5,7 +5,6 @@ using System.IO;
 using System.Diagnostics;
 
 using Seagull.BtSystem.Client;
-using Seagull.Types;
 using Seagull.BtSystem.BtStringResources;
 using Seagull.Framework;
 using Seagull.Framework.About;

@@ -67,14 +67,13 @@ namespace eXplorer.Core
                         // which abandons the whole batch.
                         for (int i = int.Parse(fourthOctetArray[0]); i <= int.Parse(fourthOctetArray[1]); i++)
                         {
-                            if (!rangeIps.Contains(string.Format(CultureInfo.InvariantCulture, "{0}.{1}.{2}.{3}", splittedIp[0], splittedIp[1], thirdOctetArray[0], i)))
+                            for (int j = int.Parse(thirdOctetArray[0]); j <= int.Parse(thirdOctetArray[1]); j++)
                             {
-                                rangeIps.Add(string.Format(CultureInfo.InvariantCulture, "{0}.{1}.{2}.{3}", splittedIp[0], splittedIp[1], thirdOctetArray[0], i));
+                                if (!rangeIps.Contains(string.Format(CultureInfo.InvariantCulture, "{0}.{1}.{2}.{3}", splittedIp[0], splittedIp[1], j, i)))
+                                {
+                                    rangeIps.Add(string.Format(CultureInfo.InvariantCulture, "{0}.{1}.{2}.{3}", splittedIp[0], splittedIp[1], j, i));
+                                }
                             }
-
-                            // This add has no Contains check, so duplicates can reach the list
-                            // from this branch.
-                            rangeIps.Add(string.Format(CultureInfo.InvariantCulture, "{0}.{1}.{2}.{3}", splittedIp[0], splittedIp[1], thirdOctetArray[1], i));
                         }
                     }
                     else if (splittedIp[2].Contains("-") && !splittedIp[3].Contains("-"))
@@ -160,7 +159,7 @@ namespace eXplorer.Core
                             // The portal is told the update completed only after the file hash
                             // matches.
                             ApiClient api = new ApiClient();
-                            string matchingResult = api.SetExplorerUpdateCompleted(downloadComponent, InstallationIdentifier, SystemName, null, null, null, null);
+                            string matchingResult = api.SetExplorerUpdateCompleted(downloadComponent, InstallationIdentifier, SystemName, Proxyusername, Proxypassword, Proxyhost, Proxyport);
 
                             Logger.Log(string.Format("Matching OK! Result from portal = {0}", matchingResult));
                         }

@@ -53,7 +53,7 @@ namespace eXplorer.Core
                             IsTimeTicks = true;
                             TimeSpan ts = ((Lextm.SharpSnmpLib.TimeTicks)element.Data).ToTimeSpan();
                             DateTime date = new DateTime(ts.Ticks);
-                            line = $"{element.Id} = TimeTicks: {ts.Days} days, {date.ToString("hh:mm:ss:ff")}";
+                            line = $"{element.Id} = TimeTicks: {ts.Days} days, {date.ToString("HH:mm:ss:ff")}";
                         }
                         if (!IsOctectHex && !IsTimeTicks)
                         {
@@ -115,7 +115,7 @@ namespace eXplorer.Core
                             IsTimeTicks = true;
                             TimeSpan ts = new TimeSpan(0, 0, (int)(((SnmpSharpNet.TimeTicks)element.Value).Milliseconds / 1000));
                             DateTime date = new DateTime(ts.Ticks);
-                            line = $"{element.Oid} = TimeTicks: {ts.Days} days, {date.ToString("hh:mm:ss:ff")}";
+                            line = $"{element.Oid} = TimeTicks: {ts.Days} days, {date.ToString("HH:mm:ss:ff")}";
                         }
                         if (!IsOctectHex && !IsTimeTicks)
                         {

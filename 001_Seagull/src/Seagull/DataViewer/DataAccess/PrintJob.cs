@@ -1,7 +1,6 @@
 using System;
 
 using DevExpress.Xpo;
-using DevExpress.Data.Helpers;
 
 using Seagull.BtSystem.DevExpressUtil;
 using Seagull.BtSystem.BtStringResources;

@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Xml.Serialization;
 using DevExpress.Xpo;
 using DevExpress.Data.Filtering;
-using DevExpress.Data.Linq.Helpers;
 using Seagull.BtSystem;
 using Seagull.BtSystem.BtStringResources;
 

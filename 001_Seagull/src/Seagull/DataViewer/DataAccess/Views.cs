@@ -3,20 +3,14 @@ using System.Collections.Generic;
 using System.Data;
 using DevExpress.Xpo;
 using DevExpress.XtraGrid;
-using DevExpress.XtraGrid.Scrolling;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
-using DevExpress.XtraGrid.Views.Layout;
-using DevExpress.XtraGrid.Views.BandedGrid;
-using DevExpress.XtraGrid.Views.Card;
-using DevExpress.XtraGrid.Blending;
 using DevExpress.Data;
 
 using DevExpress.XtraPrinting;
 
 using Seagull.XpoDataAccess;
 using Seagull.BtSystem.DevExpressUtil;
-using Seagull.BtSystem.IDC;
 using Seagull.BtSystem.Support;
 
 namespace Seagull.DataViewer.DataAccess

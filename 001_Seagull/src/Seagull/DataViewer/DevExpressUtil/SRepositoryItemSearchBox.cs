@@ -186,10 +186,10 @@ namespace Seagull.DataViewer.DevExpressUtil
             Plugin = plugin;
             m_searchImageIndex = searchImageIndex;
             m_cancelImageIndex = cancelImageIndex;
-            ChangeState(m_state);
             // From here on, state changes update the controls. Before this, ChangeState returns at
             // once.
             m_initialized = true;
+            ChangeState(m_state);
         }
 
         /// <summary>  
@@ -553,7 +553,7 @@ namespace Seagull.DataViewer.DevExpressUtil
                     }
                     catch { }
                     Parent.Enabled = true;
-                    if (m_state != SearchState.SearchAppliedSearch || m_state != SearchState.SearchAppliedCancel)
+                    if (m_state != SearchState.SearchAppliedSearch && m_state != SearchState.SearchAppliedCancel)
                     {
                         Parent.EditValue = m_lastSearchText;
                     }
