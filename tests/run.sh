@@ -4,13 +4,13 @@
 set -o pipefail
 cd "$(dirname "$0")/.."
 dotnet build Security.sln -v q -nologo || exit 1
-pkill -x snmpd 2>/dev/null; sleep 0.5
-snmpd -C -c "$PWD/stubs/snmpd/snmpd.conf" -Lf /dev/null -p /tmp/snmpd.pid udp:127.0.0.1:161 || exit 1
+kill -0 "$(cat /tmp/snmpd.pid 2>/dev/null)" 2>/dev/null ||
+  snmpd -C -c "$PWD/stubs/snmpd/snmpd.conf" -Lf /dev/null -p /tmp/snmpd.pid udp:127.0.0.1:161 || exit 1
+out=$(mktemp)
 runner="$(find ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48 -name xunit.console.exe | head -1)"
-xvfb-run -a mono "$runner" tests/Security.Tests/bin/Debug/net48/Security.Tests.dll -noshadow -parallel none "$@" | tee /tmp/xunit.out
+xvfb-run -a mono "$runner" tests/Security.Tests/bin/Debug/net48/Security.Tests.dll -noshadow -parallel none "$@" | tee "$out"
 code=$?
-kill "$(cat /tmp/snmpd.pid)" 2>/dev/null
-line=$(grep -E "Total: [0-9]+" /tmp/xunit.out | tail -1)
+line=$(grep -E "Total: [0-9]+" "$out" | tail -1)
 total=$(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$line"); failed=$(sed -E 's/.*Failed: ([0-9]+).*/\1/' <<<"$line")
 errors=$(sed -E 's/.*Errors: ([0-9]+).*/\1/' <<<"$line"); skipped=$(sed -E 's/.*Skipped: ([0-9]+).*/\1/' <<<"$line")
 [ -z "$line" ] && { echo "0 passed, 1 failed"; exit 1; }

@@ -235,7 +235,7 @@ namespace DevExpress.Data.Filtering
         public override string ToString() { return LeftOperand.Wrapped + " In (" + string.Join(", ", List.Select(o => o.ToString()).ToArray()) + ")"; }
     }
 
-    /// <summary>Functions: Contains, StartsWith, EndsWith (text), IsNullOrEmpty, Upper, Lower, Len.</summary>
+    /// <summary>Functions: Contains, StartsWith, EndsWith (text), IsNullOrEmpty.</summary>
     public class FunctionOperator : CriteriaOperator
     {
         public FunctionOperator(string name, params CriteriaOperator[] operands) { Name = name; Args = operands; }
@@ -254,9 +254,6 @@ namespace DevExpress.Data.Filtering
                 case "startswith": return s != null && t != null && s.StartsWith(t, StringComparison.OrdinalIgnoreCase);
                 case "endswith": return s != null && t != null && s.EndsWith(t, StringComparison.OrdinalIgnoreCase);
                 case "isnullorempty": return string.IsNullOrEmpty(s);
-                case "upper": return s == null ? null : s.ToUpperInvariant();
-                case "lower": return s == null ? null : s.ToLowerInvariant();
-                case "len": return s == null ? null : (object)s.Length;
                 default: throw new NotSupportedException("Criteria function " + Name);
             }
         }
@@ -270,7 +267,6 @@ namespace DevExpress.Data.Filtering
                 case "startswith": return "(" + a[0] + " LIKE " + a[1] + " + '%')";
                 case "endswith": return "(" + a[0] + " LIKE '%' + " + a[1] + ")";
                 case "isnullorempty": return "(" + a[0] + " IS NULL OR " + a[0] + " = '')";
-                case "upper": case "lower": case "len": return Name.ToUpperInvariant() + "(" + a[0] + ")";
                 default: throw new NotSupportedException("Criteria function " + Name);
             }
         }

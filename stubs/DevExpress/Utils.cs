@@ -16,11 +16,9 @@ namespace DevExpress.Utils
 
     public class ImageCollection : Component, ISupportInitialize
     {
-        public ImageCollection() { }
         public ImageCollection(IContainer container) { if (container != null) container.Add(this); }
 
         public List<Image> Images { get; } = new List<Image>();
-        public Size ImageSize { get; set; } = new Size(16, 16);
 
         public ImageCollectionStreamer ImageStream
         {

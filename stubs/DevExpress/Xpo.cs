@@ -48,8 +48,8 @@ namespace DevExpress.Xpo
         public string AliasExpression { get; }
     }
 
-    public enum OptimisticLockingReadBehavior { Default, Ignore, ReloadObject, ThrowException }
-    public enum LockingOption { None, Optimistic }
+    public enum OptimisticLockingReadBehavior { Default, Ignore }
+    public enum LockingOption { None }
     public enum CacheBehavior { Default, Strong, Weak }
 
     /// <summary>Base of the persistent classes: an object that belongs to a session.</summary>
@@ -107,7 +107,6 @@ namespace DevExpress.Xpo
         public OptimisticLockingReadBehavior OptimisticLockingReadBehavior { get; set; }
         public LockingOption LockingOption { get; set; }
         public CacheBehavior CacheBehavior { get; set; }
-        public bool IsConnected { get; private set; }
         public bool IsObjectsLoading { get; private set; }
 
         public void BeginInit() { }
@@ -115,9 +114,7 @@ namespace DevExpress.Xpo
         public void Connect()
         {
             if (DataLayer == null) throw new InvalidOperationException("The session has no data layer.");
-            IsConnected = true;
         }
-        public void Disconnect() { IsConnected = false; }
 
         public T GetObjectByKey<T>(object id) { return (T)GetObjectByKey(typeof(T), id); }
 
@@ -170,15 +167,6 @@ namespace DevExpress.Xpo
                     for (int r = 0; r < rows.Count; r++)
                         info.Members[i].Property.SetValue(result[r], GetObjectByKey(info.Members[i].Property.PropertyType, rows[r][i]), null);
             return result;
-        }
-
-        /// <summary>Number of objects of the class matching the criteria.</summary>
-        public int GetObjectsCount(Type classType, CriteriaOperator criteria)
-        {
-            SelectStatement select = Statement(Dictionary.GetClassInfo(classType), criteria);
-            select.Columns.Add("COUNT(*)");
-            List<object[]> rows = Rows(select);
-            return rows.Count == 0 ? 0 : Convert.ToInt32(rows[0][0]);
         }
 
         SelectStatement Statement(XPClassInfo info, CriteriaOperator criteria)
@@ -252,7 +240,6 @@ namespace DevExpress.Xpo
             m_rows = null;
         }
 
-        public void Refresh() { m_rows = null; }
         public object this[int index] { get { return Rows[index]; } set { throw new NotSupportedException(); } }
         public int Count { get { return Rows.Count; } }
         public bool IsReadOnly { get { return true; } }
@@ -289,7 +276,6 @@ namespace DevExpress.Xpo
         public CriteriaOperator FixedFilterCriteria { get; }
         public bool ContainsListCollection { get { return false; } }
         public IList GetList() { return m_list ?? (m_list = new XPServerModeList(Session, ObjectType, FixedFilterCriteria)); }
-        public void Reload() { if (m_list != null) m_list.Refresh(); }
     }
 
     /// <summary>Same rows as XPServerCollectionSource; the grid binds to it for background loading.</summary>
@@ -301,7 +287,7 @@ namespace DevExpress.Xpo
 
 namespace DevExpress.Xpo.DB
 {
-    public enum AutoCreateOption { None, SchemaAlreadyExists, DatabaseAndSchema }
+    public enum AutoCreateOption { None }
 
     public interface IDataStore
     {

@@ -9,7 +9,7 @@ using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraBars
 {
-    public enum BarItemVisibility { Always, Never, OnlyInCustomizing, OnlyInRuntime }
+    public enum BarItemVisibility { Always, Never }
 
     public class BarShortcut
     {
@@ -38,12 +38,8 @@ namespace DevExpress.XtraBars
         public BarItemVisibility Visibility { get { return m_visibility; } set { m_visibility = value; Sync(); } }
         public bool Enabled { get { return m_enabled; } set { m_enabled = value; Sync(); } }
         public int ImageIndex { get { return m_imageIndex; } set { m_imageIndex = value; Sync(); } }
-        /// <summary>The ImageCollection or ImageList that ImageIndex picks from.</summary>
-        public object Images { get; set; }
         public SuperToolTip SuperTip { get; set; }
         public BarShortcut ItemShortcut { get; set; }
-        public string Name { get; set; }
-        public object Tag { get; set; }
         public event ItemClickEventHandler ItemClick;
 
         public ToolStripItem ToolItem
@@ -70,10 +66,9 @@ namespace DevExpress.XtraBars
         protected virtual void Sync()
         {
             if (m_tool == null) return;
-            m_tool.Text = Caption;
+            if (!(m_tool is ToolStripControlHost)) m_tool.Text = Caption;
             m_tool.Visible = Visibility != BarItemVisibility.Never;
             m_tool.Enabled = Enabled;
-            m_tool.Image = ImageCollection.Get(Images, ImageIndex);
         }
     }
 
@@ -103,7 +98,6 @@ namespace DevExpress.XtraBars
         BaseEdit m_editor;
 
         public RepositoryItem Edit { get; set; }
-        public int Width { get; set; } = 120;
         public event EventHandler EditValueChanged;
         public event ItemClickEventHandler HiddenEditor;
 
@@ -123,7 +117,7 @@ namespace DevExpress.XtraBars
         {
             m_editor = Edit.CreateEditor();
             m_editor.SetProperties(Edit);
-            m_editor.Width = Width;
+            m_editor.Width = 150;
             if (m_value != null) m_editor.EditValue = m_value;
             m_editor.EditValueChanged += (s, e) => EditValue = m_editor.EditValue;
             m_editor.Leave += (s, e) => HiddenEditor?.Invoke(m_editor, new ItemClickEventArgs(this));
@@ -158,7 +152,6 @@ namespace DevExpress.XtraBars.Docking
     /// <summary>Keeps the docked panels of a form; the panels dock themselves as Windows Forms controls.</summary>
     public class DockManager : Component, ISupportInitialize
     {
-        public DockManager() { }
         public DockManager(IContainer container) { if (container != null) container.Add(this); }
 
         public DockingOptions DockingOptions { get; } = new DockingOptions();

@@ -93,7 +93,6 @@ namespace DevExpress.XtraEditors
             if (base.Properties != null) ((RepositoryItemComboBox)base.Properties).Items.Changed -= FillItems;
             base.SetProperties(properties);
             ((RepositoryItemComboBox)properties).Items.Changed += FillItems;
-            Box.DropDownStyle = ((RepositoryItemComboBox)properties).TextEditStyle == TextEditStyles.DisableTextEditor ? ComboBoxStyle.DropDownList : ComboBoxStyle.DropDown;
             FillItems(this, EventArgs.Empty);
         }
 
@@ -107,7 +106,7 @@ namespace DevExpress.XtraEditors
                 Box.Items.Clear();
                 foreach (object item in Properties.Items) Box.Items.Add(item);
                 if (index >= 0 && index < Box.Items.Count) Box.SelectedIndex = index;
-                else if (Box.DropDownStyle == ComboBoxStyle.DropDown) Box.Text = text;
+                else Box.Text = text;
             }
             finally { m_filling = false; }
         }
@@ -197,8 +196,6 @@ namespace DevExpress.XtraEditors.Controls
 {
     public enum ProgressViewStyle { Broken, Continuous }
 
-    public enum TextEditStyles { Standard, DisableTextEditor }
-
     /// <summary>The localizer of the editors' own texts; Active is the one in use.</summary>
     public class Localizer
     {
@@ -244,7 +241,6 @@ namespace DevExpress.XtraEditors.Repository
     public class RepositoryItemComboBox : RepositoryItem
     {
         public ComboBoxItemCollection Items { get; } = new ComboBoxItemCollection();
-        public TextEditStyles TextEditStyle { get; set; }
 
         public override BaseEdit CreateEditor()
         {

@@ -41,7 +41,6 @@ namespace DevExpress.XtraGrid
             set { m_mainView = value; if (value != null) value.GridControl = this; RefreshDataSource(); }
         }
 
-        public List<BaseView> ViewCollection { get; } = new List<BaseView>();
         public void BeginInit() { }
         public void EndInit() { }
 
@@ -168,8 +167,6 @@ namespace DevExpress.XtraGrid.Views.Base
             set { if (m_filterEnabled == value) return; m_filterEnabled = value; OnFilterChanged(); }
         }
 
-        public CriteriaOperator ActiveFilterCriteria { get { return CriteriaOperator.Parse(m_filter); } set { ActiveFilterString = ReferenceEquals(value, null) ? "" : value.ToString(); } }
-
         void OnFilterChanged()
         {
             if (GridControl != null) GridControl.RefreshDataSource();
@@ -195,9 +192,6 @@ namespace DevExpress.XtraGrid.Views.Grid
     /// <summary>A table view; the stand-in grid shows flat rows (no groups, no detail rows).</summary>
     public class GridView : ColumnView
     {
-        public GridView() { }
-        public GridView(GridControl grid) { grid.MainView = this; }
-
         public GridOptionsCustomization OptionsCustomization { get; } = new GridOptionsCustomization();
         public GridOptionsView OptionsView { get; } = new GridOptionsView();
         public event EventHandler EndGrouping;
@@ -255,7 +249,6 @@ namespace DevExpress.XtraGrid.Columns
     {
         public string FieldName { get; set; }
         public string Caption { get; set; }
-        public string Name { get; set; }
         public bool Visible { get; set; } = true;
         public int Width { get; set; } = 75;
         public ColumnView View { get; internal set; }
@@ -281,7 +274,6 @@ namespace DevExpress.XtraGrid.Columns
         public GridColumnCollection(ColumnView view) { m_view = view; }
 
         public GridColumn this[string fieldName] { get { return this.FirstOrDefault(c => c.FieldName == fieldName); } }
-        public void AddRange(GridColumn[] columns) { foreach (GridColumn c in columns) Add(c); }
         protected override void InsertItem(int index, GridColumn item) { item.View = m_view; base.InsertItem(index, item); Changed(); }
         protected override void RemoveItem(int index) { base.RemoveItem(index); Changed(); }
         protected override void ClearItems() { base.ClearItems(); Changed(); }

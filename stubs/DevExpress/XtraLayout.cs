@@ -20,7 +20,7 @@ namespace DevExpress.XtraLayout
         public bool TextVisible { get; set; } = true;
         public LayoutControlGroup Parent { get; internal set; }
         internal virtual LayoutControl Owner { get { return Parent?.Owner; } }
-        internal bool Shown { get { return m_visibility == LayoutVisibility.Always || m_visibility == LayoutVisibility.OnlyInRuntime; } }
+        internal bool Shown { get { return m_visibility == LayoutVisibility.Always; } }
     }
 
     /// <summary>One row of a layout: its caption and control, TextToControlDistance pixels apart.</summary>
@@ -166,7 +166,7 @@ namespace DevExpress.XtraLayout
 
 namespace DevExpress.XtraLayout.Utils
 {
-    public enum LayoutVisibility { Always, Never, OnlyInCustomization, OnlyInRuntime }
+    public enum LayoutVisibility { Always, Never }
 
     public class LayoutGroupEventArgs : EventArgs
     {

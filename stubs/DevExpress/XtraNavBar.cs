@@ -10,10 +10,9 @@ using DevExpress.Utils;
 
 namespace DevExpress.XtraNavBar
 {
-    public enum LinkSelectionModeType { None, OneInGroup, OneInControl }
+    public enum LinkSelectionModeType { None, OneInControl }
 
-    [Flags]
-    public enum NavBarDragDrop { None = 0, AllowDrag = 1, AllowDrop = 2 }
+    public enum NavBarDragDrop { None }
 
     public class NavBarLinkEventArgs : EventArgs
     {
@@ -31,9 +30,6 @@ namespace DevExpress.XtraNavBar
     public class NavBarItem
     {
         string m_caption = "";
-
-        public NavBarItem() { }
-        public NavBarItem(string caption) { Caption = caption; }
 
         public string Caption { get { return m_caption; } set { m_caption = value ?? ""; Changed(); } }
         public int LargeImageIndex { get; set; } = -1;
@@ -59,7 +55,6 @@ namespace DevExpress.XtraNavBar
         string m_caption;
         bool m_expanded;
 
-        public NavBarGroup() : this("") { }
         public NavBarGroup(string caption) { m_caption = caption; }
 
         public string Caption { get { return m_caption; } set { m_caption = value; Changed(); } }

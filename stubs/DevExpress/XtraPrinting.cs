@@ -80,8 +80,6 @@ namespace DevExpress.XtraPrinting
 
         protected abstract List<string[]> CreateTable();
 
-        public void ShowPreviewDialog() { ShowPreviewDialog(null); }
-
         /// <summary>Shows the document's pages (drawn on page-sized images) in a modal preview window.</summary>
         public void ShowPreviewDialog(IWin32Window owner)
         {
@@ -159,9 +157,6 @@ namespace DevExpress.XtraPrinting
     /// <summary>A link that prints a component: a GridControl's shown columns and rows.</summary>
     public class PrintableComponentLink : LinkBase
     {
-        public PrintableComponentLink() { }
-        public PrintableComponentLink(PrintingSystem ps) { ps.Links.Add(this); }
-
         public object Component { get; set; }
 
         protected override List<string[]> CreateTable()

@@ -23,7 +23,6 @@ namespace DevExpress.XtraTab
         public event TabPageChangedEventHandler SelectedPageChanged;
 
         public int SelectedTabPageIndex { get { return SelectedIndex; } set { SelectedIndex = value; } }
-        public TabPage SelectedTabPage { get { return SelectedTab; } set { SelectedTab = value; } }
         public void BeginInit() { }
         public void EndInit() { }
 
