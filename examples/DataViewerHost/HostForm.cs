@@ -59,8 +59,13 @@ namespace DataViewerHost
             Viewer.Close();
             foreach (IViewerPlugin plugin in Plugins.Plugins)
                 plugin.Close();
-            XpoDbConnection.Instance.ExceptionRaised -= OnDatabaseError;
             base.OnFormClosing(e);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            XpoDbConnection.Instance.ExceptionRaised -= OnDatabaseError;
+            base.Dispose(disposing);
         }
 
         private void OnDatabaseError(XpoDbConnection sender, Exception exc)

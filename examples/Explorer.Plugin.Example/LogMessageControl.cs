@@ -33,6 +33,7 @@ namespace Explorer.Plugin.Example
         private readonly List<BarButtonItem> m_severityButtons = new List<BarButtonItem>();
         private readonly Dictionary<string, List<int>> m_severityIds = new Dictionary<string, List<int>>();
         private readonly BarButtonItem m_searchButton = new BarButtonItem();
+        private readonly SRepositoryItemSearchBox m_search = new SRepositoryItemSearchBox();
         private readonly ComboBoxEdit m_filterView = new ComboBoxEdit();
         private readonly ComboBoxEdit m_filterTimeSpan = new ComboBoxEdit();
         private readonly LayoutControlGroup m_filterGroup = new LayoutControlGroup();
@@ -58,7 +59,7 @@ namespace Explorer.Plugin.Example
             _titleItem = new BarStaticItem();
             _timeSpanLabel = new BarStaticItem();
             _timeSpanEdit = new BarEditItem { Edit = m_timeSpans };
-            ToolStrip bar = new ToolStrip();
+            ToolStrip bar = new ToolStrip { LayoutStyle = ToolStripLayoutStyle.Flow };
             bar.Items.AddRange(new[] { _titleItem.ToolItem, new ToolStripSeparator(), _timeSpanLabel.ToolItem, _timeSpanEdit.ToolItem, new ToolStripSeparator() });
             _buttonFilterManager = new BarButtonFilterManager(typeof(LogMessage));
             foreach (string severity in Severities)
@@ -69,10 +70,9 @@ namespace Explorer.Plugin.Example
                 bar.Items.Add(button.ToolItem);
             }
             _buttonFilterManager.FilterChanged += delegate { _plugin.Populate(); };
-            SRepositoryItemSearchBox search = new SRepositoryItemSearchBox();
-            BarEditItem searchItem = new BarEditItem { Edit = search };
+            BarEditItem searchItem = new BarEditItem { Edit = m_search };
             bar.Items.AddRange(new[] { new ToolStripSeparator(), searchItem.ToolItem, m_searchButton.ToolItem });
-            search.Initialize(plugin, searchItem, m_searchButton, 0, 1);
+            m_search.Initialize(plugin, searchItem, m_searchButton, 0, 1);
 
             // the custom filter panel: view (predefined or custom), time span with its custom range, filter editor
             LayoutControl layout = new LayoutControl { Dock = DockStyle.Top };
@@ -189,6 +189,7 @@ namespace Explorer.Plugin.Example
             _timeSpanEdit.EditValue = m_timeSpans.Items[timeSpan];
             _timeSpanLabel.Caption = Strings.Get("TimeSpan");
             m_searchButton.Caption = Strings.Get("Search");
+            m_search.IdleText = Strings.Get("Search");
             foreach (GridColumn column in _filteredView.Columns)
                 column.Caption = Strings.Get(column.FieldName);
             Fill(m_filterView.Properties, "Predefined", "Custom");

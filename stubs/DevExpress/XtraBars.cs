@@ -117,7 +117,7 @@ namespace DevExpress.XtraBars
         {
             m_editor = Edit.CreateEditor();
             m_editor.SetProperties(Edit);
-            m_editor.Width = 150;
+            m_editor.MinimumSize = new System.Drawing.Size(150, m_editor.Height);
             if (m_value != null) m_editor.EditValue = m_value;
             m_editor.EditValueChanged += (s, e) => EditValue = m_editor.EditValue;
             m_editor.Leave += (s, e) => HiddenEditor?.Invoke(m_editor, new ItemClickEventArgs(this));

@@ -105,6 +105,7 @@ namespace DevExpress.XtraEditors
             {
                 Box.Items.Clear();
                 foreach (object item in Properties.Items) Box.Items.Add(item);
+                Box.SelectedIndex = -1;
                 if (index >= 0 && index < Box.Items.Count) Box.SelectedIndex = index;
                 else Box.Text = text;
             }
