@@ -25,6 +25,7 @@ namespace Portal
         readonly object logLock = new object();
 
         public string Folder { get; }
+        // The licence server hands out no key: only a test's own call sets one.
         public string UpdateKey { get; set; }
         public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
 
@@ -36,10 +37,10 @@ namespace Portal
             listener = new TcpListener(IPAddress.Loopback, port);
         }
 
-        // Portal.exe <port> [folder] [updateKey]
+        // Portal.exe <port> [folder]
         public static void Main(string[] args)
         {
-            var portal = new PortalServer(args.Length > 1 ? args[1] : "portal", int.Parse(args[0])) { UpdateKey = args.Length > 2 ? args[2] : null };
+            var portal = new PortalServer(args.Length > 1 ? args[1] : "portal", int.Parse(args[0]));
             portal.Start();
             Console.WriteLine("Portal on 127.0.0.1:" + portal.Port + ", folder " + Path.GetFullPath(portal.Folder));
             Thread.Sleep(Timeout.Infinite);
@@ -141,7 +142,7 @@ namespace Portal
                 if (eq <= 0) continue;
                 string key = line.Substring(0, eq).Trim(), value = SecurityElement.Escape(line.Substring(eq + 1).Trim());
                 if (key == "IP") ips.Append("<IP>" + value + "</IP>");
-                else xml.Append("<" + key + ">" + value + "</" + key + ">");
+                else if (key == "Action" || key == "CommandLine") xml.Append("<" + key + ">" + value + "</" + key + ">");
             }
             xml.Append("<IPs>" + ips + "</IPs>");
             foreach (string component in new[] { "Agent", "Service" })

@@ -83,7 +83,7 @@ namespace AppKit
             appDelegate.DidFinishLaunching(new NSNotification());
             string title = controller.Title ?? (string)window.Element("window")?.Attribute("title");
 
-            // The window: the user types a field's name and its text, or a button's title (or its action, e.g. "ViewLogButtonClick:").
+            // The window: the user types a field's name and its text, or a shown button's title (or its action, e.g. "ViewLogButtonClick:").
             running = true;
             while (running)
             {
@@ -104,7 +104,7 @@ namespace AppKit
                     break;
                 }
                 line = line.Trim();
-                var clicked = views.OfType<NSButton>().FirstOrDefault(b => !b.Hidden && b.Title == line) ?? views.OfType<NSButton>().FirstOrDefault(b => b.Selector == line);
+                var clicked = views.OfType<NSButton>().FirstOrDefault(b => !b.Hidden && (b.Title == line || b.Selector == line));
                 int space = line.IndexOf(' ');
                 var typed = views.OfType<NSTextField>().FirstOrDefault(f => !f.Hidden && f.Editable && f.Name == (space < 0 ? line : line.Substring(0, space)));
                 if (clicked != null)

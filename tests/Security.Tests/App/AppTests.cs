@@ -39,6 +39,23 @@ namespace Security.Tests.App
             return window.ToString();
         }
 
+        // The controller's action, called as the shown button would call it (Install Service and View Log show only after "Check License OK").
+        static string Act(string action)
+        {
+            TextWriter stdout = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                typeof(ViewController).GetMethod(action, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(new ViewController(IntPtr.Zero), new object[] { null });
+            }
+            finally
+            {
+                Console.SetOut(stdout);
+            }
+            return output.ToString();
+        }
+
         static ApplicationSettings Saved => new SettingsManager(Constants.SettingsFilePath).ReadSettings();
 
         [Fact]
@@ -110,23 +127,27 @@ namespace Security.Tests.App
                 Environment.CurrentDirectory = resources;
                 try
                 {
-                    RunApp("InstallServiceButtonClick:\n");
-                    Assert.Contains("com.syrivik.eXplorer", File.ReadAllText(state));
-                    Assert.Contains("<string>daemon</string>", File.ReadAllText(Path.Combine(env.Root, "LaunchDaemons", "com.syrivik.eXplorer.plist")));
-
                     string day = string.Format("{0:yyyy-MM-dd}", ViewController.GetLocalDateTime(DateTime.Now));
                     File.WriteAllText(Path.Combine(Constants.LogPath, "clientlog_" + day + ".txt"), "client log line\n");
                     File.WriteAllText(Path.Combine(Constants.LogPath, "log_" + day + ".txt"), "daemon log line\n");
+
+                    // Without a licence the window doesn't act on its hidden buttons.
+                    Assert.DoesNotContain("daemon log line", RunApp("InstallServiceButtonClick:\nViewLogButtonClick:\n"));
+                    Assert.False(File.Exists(state));
+
+                    Act("InstallServiceButtonClick");
+                    Assert.Contains("com.syrivik.eXplorer", File.ReadAllText(state));
+                    Assert.Contains("<string>daemon</string>", File.ReadAllText(Path.Combine(env.Root, "LaunchDaemons", "com.syrivik.eXplorer.plist")));
+                    Assert.Contains("daemon log line", Act("ViewLogButtonClick"));
                     using (ZipArchive zip = ZipFile.Open(Path.Combine(Constants.UpdateAgentPath, "MonoBundle.zip"), ZipArchiveMode.Create))
                     {
                         using (var writer = new StreamWriter(zip.CreateEntry("update.txt").Open())) writer.Write("new agent");
                     }
-                    string window = RunApp("Uninstall Service\nView App Log\nViewLogButtonClick:\nUpdate Agent\n");
+                    string window = RunApp("Uninstall Service\nView App Log\nUpdate Agent\n");
 
                     Assert.DoesNotContain("com.syrivik.eXplorer", File.ReadAllText(state));
                     Assert.Contains("eXplorer service uninstalled.", File.ReadAllText(Path.Combine(Constants.LogPath, "uninstallService.log")));
                     Assert.Contains("client log line", window);
-                    Assert.Contains("daemon log line", window);
                     for (int i = 0; i < 100 && !File.Exists(Path.Combine(contents, "MacOS", "restarted")); i++) System.Threading.Thread.Sleep(100);
                     Assert.Equal("new agent", File.ReadAllText(Path.Combine(contents, "MonoBundle", "update.txt")));
                     Assert.True(File.Exists(Path.Combine(contents, "MacOS", "restarted")));
