@@ -180,7 +180,7 @@ namespace Seagull.DataViewer
                 m_caption.TextAlign = ContentAlignment.MiddleLeft;
                 m_caption.BackColor = SystemColors.ActiveCaption;
                 m_caption.ForeColor = SystemColors.ActiveCaptionText;
-                m_caption.Click += (s, e) => { m_unfolded = !m_unfolded; Apply(); };
+                m_caption.Click += new EventHandler(OnCaptionClick);
                 if (content != null)
                 {
                     content.Dock = DockStyle.Fill;
@@ -189,10 +189,22 @@ namespace Seagull.DataViewer
                 m_panel.Controls.Add(m_caption);
                 m_panel.Dock = dock;
                 m_splitter.Dock = dock;
-                m_splitter.SplitterMoved += (s, e) => { if (Folded == false) m_extent = Size; };
+                m_splitter.SplitterMoved += new SplitterEventHandler(OnSplitterMoved);
                 owner.Controls.Add(m_splitter);
                 owner.Controls.Add(m_panel);
                 Apply();
+            }
+
+            private void OnCaptionClick(object sender, EventArgs e)
+            {
+                m_unfolded = !m_unfolded;
+                Apply();
+            }
+
+            private void OnSplitterMoved(object sender, SplitterEventArgs e)
+            {
+                if (Folded == false)
+                    m_extent = Size;
             }
 
             public bool Enabled { get { return m_enabled; } }

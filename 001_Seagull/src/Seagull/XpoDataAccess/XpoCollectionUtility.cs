@@ -10,7 +10,7 @@ namespace Seagull.XpoDataAccess
     /// <summary>Reads the persistent classes through the session of XpoDatabaseConnection.</summary>
     public static class XpoCollectionUtility
     {
-        static Session Session { get { return XpoDatabaseConnection.Instance.Session; } }
+        private static Session Session { get { return XpoDatabaseConnection.Instance.Session; } }
 
         /// <summary>The object with the key; default (null) when not connected or not found.</summary>
         public static T GetObjectByKey<T>(object key)

@@ -9,52 +9,34 @@ namespace Seagull.XpoDataAccess
     /// <summary>
     /// The System Database the program's XPO classes read: one per process. Connect hands it a
     /// session and the connection string; listeners hear before the old connection goes and
-    /// after a new one (or none) is in place.
+    /// after the new one is in place.
     /// </summary>
     public class XpoDatabaseConnection
     {
-        static readonly XpoDatabaseConnection s_instance = new XpoDatabaseConnection();
-        XpoDatabaseConnection() { }
+        private static readonly XpoDatabaseConnection m_instance = new XpoDatabaseConnection();
+        private Session m_session;
+        private string m_connectionString;
 
-        public static XpoDatabaseConnection Instance { get { return s_instance; } }
+        private XpoDatabaseConnection() { }
 
-        /// <summary>Raised after the connection changed, also when it was dropped.</summary>
+        public static XpoDatabaseConnection Instance { get { return m_instance; } }
+
+        /// <summary>Raised after the connection changed.</summary>
         public event DatabaseConnectionDelegate OnConnectionChanged;
         /// <summary>Raised while the current connection can still be used, before it goes.</summary>
         public event DatabaseConnectionDelegate OnBeforeDisconnect;
 
-        internal Session Session { get; private set; }
-        string ConnectionString { get; set; }
-        public bool Connected { get { return Session != null; } }
+        internal Session Session { get { return m_session; } }
+        public bool Connected { get { return m_session != null; } }
 
         public void Connect(Session session, string connectionString)
         {
-            Drop();
-            Session = session;
-            ConnectionString = connectionString;
-            Raise(OnConnectionChanged);
-        }
-
-        public void Disconnect()
-        {
-            if (Drop())
-                Raise(OnConnectionChanged);
-        }
-
-        bool Drop()
-        {
-            if (!Connected)
-                return false;
-            Raise(OnBeforeDisconnect);
-            Session = null;
-            ConnectionString = null;
-            return true;
-        }
-
-        static void Raise(DatabaseConnectionDelegate handlers)
-        {
-            if (handlers != null)
-                handlers();
+            if (Connected && OnBeforeDisconnect != null)
+                OnBeforeDisconnect();
+            m_session = session;
+            m_connectionString = connectionString;
+            if (OnConnectionChanged != null)
+                OnConnectionChanged();
         }
 
         /// <summary>
@@ -63,7 +45,7 @@ namespace Seagull.XpoDataAccess
         /// </summary>
         public IDbConnection ConnectToExisting()
         {
-            string connectionString = ConnectionString;
+            string connectionString = m_connectionString;
             return connectionString == null ? null : new SqlConnection(connectionString);
         }
     }

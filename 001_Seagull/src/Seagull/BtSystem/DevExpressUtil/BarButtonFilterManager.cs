@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using DevExpress.XtraBars;
 using Seagull.XpoDataAccess;
 
@@ -14,16 +13,23 @@ namespace Seagull.BtSystem.DevExpressUtil
     /// </summary>
     public class BarButtonFilterManager
     {
-        class Entry
+        private class Entry
         {
             public BarButtonItem Button;
             public string Caption;
             public string Filter;
             public bool Pressed = true;
+
+            public Entry(BarButtonItem button, string filter)
+            {
+                Button = button;
+                Caption = button.Caption;
+                Filter = filter;
+            }
         }
 
-        readonly Type m_dataType;
-        readonly List<Entry> m_entries = new List<Entry>();
+        private readonly Type m_dataType;
+        private readonly List<Entry> m_entries = new List<Entry>();
 
         public event EventHandler FilterChanged;
 
@@ -36,23 +42,33 @@ namespace Seagull.BtSystem.DevExpressUtil
         /// <summary>Adds a pressed button whose rows meet the filter; its caption is its current caption.</summary>
         public void AddButton(BarButtonItem button, string filterString)
         {
-            Entry entry = new Entry { Button = button, Caption = button.Caption, Filter = filterString };
-            m_entries.Add(entry);
+            m_entries.Add(new Entry(button, filterString));
             button.Down = true;
-            button.ItemClick += delegate
+            button.ItemClick += new ItemClickEventHandler(OnButtonClick);
+        }
+
+        private void OnButtonClick(object sender, ItemClickEventArgs e)
+        {
+            foreach (Entry entry in m_entries)
             {
-                entry.Pressed = !entry.Pressed;
-                button.Down = entry.Pressed;
-                if (FilterChanged != null)
-                    FilterChanged(this, EventArgs.Empty);
-            };
+                if (entry.Button == e.Item)
+                {
+                    entry.Pressed = !entry.Pressed;
+                    entry.Button.Down = entry.Pressed;
+                }
+            }
+            if (FilterChanged != null)
+                FilterChanged(this, EventArgs.Empty);
         }
 
         /// <summary>Replaces a button's filter (e.g. after the connection changed).</summary>
         public void SetFilterString(BarButtonItem button, string filterString)
         {
-            foreach (Entry entry in m_entries.Where(e => e.Button == button))
-                entry.Filter = filterString;
+            foreach (Entry entry in m_entries)
+            {
+                if (entry.Button == button)
+                    entry.Filter = filterString;
+            }
         }
 
         public bool IsVisible { get; private set; }
@@ -72,7 +88,12 @@ namespace Seagull.BtSystem.DevExpressUtil
         {
             get
             {
-                List<string> pressed = m_entries.Where(e => e.Pressed).Select(e => e.Filter).ToList();
+                List<string> pressed = new List<string>();
+                foreach (Entry entry in m_entries)
+                {
+                    if (entry.Pressed)
+                        pressed.Add(entry.Filter);
+                }
                 if (pressed.Count == m_entries.Count)
                     return string.Empty;
                 if (pressed.Count == 0)

@@ -21,11 +21,23 @@ namespace Seagull.BtSystem.DevExpressUtil
     /// </summary>
     public class SGridView : GridView
     {
-        public static bool AutoExpandGroups { get; set; } = true;
+        private static bool m_autoExpandGroups = true;
 
         public SGridView()
         {
-            EndGrouping += delegate { if (AutoExpandGroups) ExpandAllGroups(); };
+            EndGrouping += new EventHandler(OnEndGrouping);
+        }
+
+        public static bool AutoExpandGroups
+        {
+            get { return m_autoExpandGroups; }
+            set { m_autoExpandGroups = value; }
+        }
+
+        private void OnEndGrouping(object sender, EventArgs e)
+        {
+            if (m_autoExpandGroups)
+                ExpandAllGroups();
         }
 
         /// <summary>Whether the user may group rows by columns (the group panel shows).</summary>
@@ -44,24 +56,35 @@ namespace Seagull.BtSystem.DevExpressUtil
     {
         public SFilterControl()
         {
-            FilterChanged += delegate
-            {
-                if (ConnectedToSource)
-                    try { ApplyFilter(); } catch { }
-            };
+            FilterChanged += new EventHandler(OnFilterChanged);
         }
 
         public bool ConnectedToSource { get; set; }
+
+        private void OnFilterChanged(object sender, EventArgs e)
+        {
+            if (ConnectedToSource)
+            {
+                try { ApplyFilter(); }
+                catch { }
+            }
+        }
     }
 
     /// <summary>A tab control whose own handling of dialog keys (Ctrl+Tab ...) can be switched off.</summary>
     public class SXtraTabControl : XtraTabControl
     {
-        public bool DialogKeyProcessingEnabled { get; set; } = true;
+        private bool m_dialogKeyProcessingEnabled = true;
+
+        public bool DialogKeyProcessingEnabled
+        {
+            get { return m_dialogKeyProcessingEnabled; }
+            set { m_dialogKeyProcessingEnabled = value; }
+        }
 
         protected override bool ProcessDialogKey(Keys keyData)
         {
-            return DialogKeyProcessingEnabled && base.ProcessDialogKey(keyData);
+            return m_dialogKeyProcessingEnabled && base.ProcessDialogKey(keyData);
         }
     }
 
@@ -75,8 +98,20 @@ namespace Seagull.BtSystem.DevExpressUtil
 
         public SComboBoxEdit()
         {
-            EditValueChanged += (s, e) => { if (OnEditValueChanged != null) OnEditValueChanged(this, e); };
-            SelectedValueChanged += (s, e) => { if (OnSelectedValueChanged != null) OnSelectedValueChanged(this, e); };
+            EditValueChanged += new EventHandler(ForwardEditValueChanged);
+            SelectedValueChanged += new EventHandler(ForwardSelectedValueChanged);
+        }
+
+        private void ForwardEditValueChanged(object sender, EventArgs e)
+        {
+            if (OnEditValueChanged != null)
+                OnEditValueChanged(this, e);
+        }
+
+        private void ForwardSelectedValueChanged(object sender, EventArgs e)
+        {
+            if (OnSelectedValueChanged != null)
+                OnSelectedValueChanged(this, e);
         }
     }
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
-using System.Windows.Forms;
 using DevExpress.XtraGrid;
 using Seagull.BtSystem.BtStringResources;
 
@@ -14,30 +13,36 @@ namespace Seagull.BtSystem.DevExpressUtil
         /// <summary>Criteria that no row meets (BuildCriteria of no keys).</summary>
         internal const string NoRowsCriteria = "1 = 0";
 
-        /// <summary>Runs the action on the control's thread and waits for it.</summary>
-        static void Sync(Control control, MethodInvoker action)
-        {
-            if (control.IsHandleCreated && control.InvokeRequired)
-                control.Invoke(action);
-            else
-                action();
-        }
+        private delegate void DelegateGrid(GridControl grid);
+        private delegate void DelegateGridBool(GridControl grid, bool value);
 
-        /// <summary>Unbinds the grid's rows, on the grid's thread.</summary>
+        /// <summary>Unbinds the grid's rows, on the grid's thread (waiting for it).</summary>
         public static void ClearGridSync(GridControl grid)
         {
-            if (grid != null)
-                Sync(grid, delegate { grid.DataSource = null; });
+            if (grid == null)
+                return;
+            if (grid.IsHandleCreated && grid.InvokeRequired)
+                grid.Invoke(new DelegateGrid(ClearGridSync), grid);
+            else
+                grid.DataSource = null;
         }
 
         /// <summary>
         /// Marks the grid as waiting for its rows (true: unbound, with the wait cursor over it) or
-        /// not (false: the wait cursor goes; the rows stay).
+        /// not (false: the wait cursor goes; the rows stay), on the grid's thread (waiting for it).
         /// </summary>
         public static void SetGridRetrievingSync(GridControl grid, bool retrieving)
         {
-            if (grid != null)
-                Sync(grid, delegate { if (retrieving) grid.DataSource = null; grid.UseWaitCursor = retrieving; });
+            if (grid == null)
+                return;
+            if (grid.IsHandleCreated && grid.InvokeRequired)
+            {
+                grid.Invoke(new DelegateGridBool(SetGridRetrievingSync), grid, retrieving);
+                return;
+            }
+            if (retrieving)
+                grid.DataSource = null;
+            grid.UseWaitCursor = retrieving;
         }
 
         /// <summary>The current culture's short date and long time, e.g. "M/d/yyyy h:mm:ss tt".</summary>
@@ -106,7 +111,9 @@ namespace Seagull.BtSystem.DevExpressUtil
         {
             if (keys == null || keys.Count == 0)
                 return NoRowsCriteria;
-            string[] texts = keys.ConvertAll(k => k.ToString(CultureInfo.InvariantCulture)).ToArray();
+            string[] texts = new string[keys.Count];
+            for (int i = 0; i < keys.Count; i++)
+                texts[i] = keys[i].ToString(CultureInfo.InvariantCulture);
             return "[" + fieldName + "] In (" + string.Join(", ", texts) + ")";
         }
     }

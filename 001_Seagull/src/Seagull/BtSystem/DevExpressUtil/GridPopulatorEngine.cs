@@ -12,17 +12,33 @@ namespace Seagull.BtSystem.DevExpressUtil
     /// </summary>
     public class GridPopulatorEngine
     {
-        readonly IPopulateClient m_client;
-        bool m_running;
+        private readonly IPopulateClient m_client;
+        private bool m_running;
 
         public GridPopulatorEngine(IPopulateClient client)
         {
             m_client = client;
-            XpoDatabaseConnection.Instance.OnBeforeDisconnect += delegate { OnUiThread(m_client.OnBeforeDisconnect); };
-            XpoDatabaseConnection.Instance.OnConnectionChanged += delegate { OnUiThread(delegate { m_client.OnConnectionChanged(); Execute(); }); };
+            XpoDatabaseConnection.Instance.OnBeforeDisconnect += new DatabaseConnectionDelegate(OnBeforeDisconnect);
+            XpoDatabaseConnection.Instance.OnConnectionChanged += new DatabaseConnectionDelegate(OnConnectionChanged);
         }
 
-        void OnUiThread(MethodInvoker action)
+        private void OnBeforeDisconnect()
+        {
+            OnUiThread(new MethodInvoker(m_client.OnBeforeDisconnect));
+        }
+
+        private void OnConnectionChanged()
+        {
+            OnUiThread(new MethodInvoker(Repopulate));
+        }
+
+        private void Repopulate()
+        {
+            m_client.OnConnectionChanged();
+            Execute();
+        }
+
+        private void OnUiThread(MethodInvoker action)
         {
             try
             {

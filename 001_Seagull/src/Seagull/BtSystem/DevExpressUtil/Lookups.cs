@@ -12,8 +12,8 @@ namespace Seagull.BtSystem.DevExpressUtil
     /// </summary>
     public class ImageComboPreQuery
     {
-        readonly Type m_type;
-        readonly RepositoryItemComboBox m_combo;
+        private readonly Type m_type;
+        private readonly RepositoryItemComboBox m_combo;
 
         public ImageComboPreQuery(Type preQueryType, RepositoryItemComboBox combo)
         {
@@ -43,7 +43,7 @@ namespace Seagull.BtSystem.DevExpressUtil
     /// </summary>
     public class LookupDatasourceManager
     {
-        readonly List<KeyValuePair<Type, Action<object>>> m_lookups = new List<KeyValuePair<Type, Action<object>>>();
+        private readonly List<KeyValuePair<Type, Action<object>>> m_lookups = new List<KeyValuePair<Type, Action<object>>>();
 
         /// <summary>Registers a lookup of the type's rows; setDataSource hands a list (or null) to its editor.</summary>
         public void Add(Type type, Action<object> setDataSource)

@@ -10,9 +10,9 @@ namespace Seagull.BtSystem.Support
     /// </summary>
     public class CacheDictionary<TKey, TValue>
     {
-        readonly int m_maxSize;
-        readonly Dictionary<TKey, LinkedListNode<KeyValuePair<TKey, TValue>>> m_map = new Dictionary<TKey, LinkedListNode<KeyValuePair<TKey, TValue>>>();
-        readonly LinkedList<KeyValuePair<TKey, TValue>> m_order = new LinkedList<KeyValuePair<TKey, TValue>>();
+        private readonly int m_maxSize;
+        private readonly Dictionary<TKey, LinkedListNode<KeyValuePair<TKey, TValue>>> m_map = new Dictionary<TKey, LinkedListNode<KeyValuePair<TKey, TValue>>>();
+        private readonly LinkedList<KeyValuePair<TKey, TValue>> m_order = new LinkedList<KeyValuePair<TKey, TValue>>();
 
         public CacheDictionary(int maxSize)
         {
@@ -93,7 +93,7 @@ namespace Seagull.BtSystem.Support
             }
         }
 
-        void Release(TValue value)
+        private void Release(TValue value)
         {
             IDisposable disposable = value as IDisposable;
             if (DisposeReleasedItems && disposable != null)

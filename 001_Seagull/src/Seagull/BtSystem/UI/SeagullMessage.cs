@@ -12,7 +12,7 @@ namespace Seagull.BtSystem.UI
             insufficientSecurityToOperateDataViewer,
         }
 
-        SeagullMessage(string text, Image icon)
+        private SeagullMessage(string text, Image icon)
         {
             Text = Application.ProductName;
             FormBorderStyle = FormBorderStyle.FixedDialog;
@@ -21,9 +21,20 @@ namespace Seagull.BtSystem.UI
             AutoSize = true;
             AutoSizeMode = AutoSizeMode.GrowAndShrink;
             Padding = new Padding(12);
-            PictureBox picture = new PictureBox { Image = icon, Size = new Size(32, 32), SizeMode = PictureBoxSizeMode.Zoom, Location = new Point(12, 12) };
-            Label label = new Label { Name = "message", Text = text, AutoSize = true, MaximumSize = new Size(400, 0), Location = new Point(56, 12) };
-            Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
+            PictureBox picture = new PictureBox();
+            picture.Image = icon;
+            picture.Size = new Size(32, 32);
+            picture.SizeMode = PictureBoxSizeMode.Zoom;
+            picture.Location = new Point(12, 12);
+            Label label = new Label();
+            label.Name = "message";
+            label.Text = text;
+            label.AutoSize = true;
+            label.MaximumSize = new Size(400, 0);
+            label.Location = new Point(56, 12);
+            Button ok = new Button();
+            ok.Text = "OK";
+            ok.DialogResult = DialogResult.OK;
             Controls.AddRange(new Control[] { picture, label, ok });
             ok.Location = new Point(56, System.Math.Max(label.PreferredSize.Height, 32) + 24);
             AcceptButton = CancelButton = ok;

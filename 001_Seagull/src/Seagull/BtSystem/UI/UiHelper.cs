@@ -56,7 +56,7 @@ namespace Seagull.BtSystem.UI
             LocalizeChildren(resources, control, culture, applyLayout);
         }
 
-        static void LocalizeChildren(ComponentResourceManager resources, Control parent, CultureInfo culture, bool applyLayout)
+        private static void LocalizeChildren(ComponentResourceManager resources, Control parent, CultureInfo culture, bool applyLayout)
         {
             foreach (Control child in parent.Controls)
             {
@@ -66,7 +66,7 @@ namespace Seagull.BtSystem.UI
             }
         }
 
-        static void Apply(ComponentResourceManager resources, Control control, string name, CultureInfo culture, bool applyLayout)
+        private static void Apply(ComponentResourceManager resources, Control control, string name, CultureInfo culture, bool applyLayout)
         {
             if (applyLayout)
             {

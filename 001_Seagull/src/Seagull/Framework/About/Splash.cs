@@ -9,10 +9,12 @@ namespace Seagull.Framework.About
     /// </summary>
     public class Splash : Form
     {
-        static Splash s_instance;
-        readonly Label m_progress;
+        private static Splash m_instance;
+        private readonly Label m_progress;
 
-        Splash()
+        private delegate void DelegateSetText(string text);
+
+        private Splash()
         {
             FormBorderStyle = FormBorderStyle.FixedSingle;
             ControlBox = false;
@@ -20,8 +22,16 @@ namespace Seagull.Framework.About
             StartPosition = FormStartPosition.CenterScreen;
             ClientSize = new Size(360, 120);
             BackColor = Color.White;
-            Label title = new Label { Text = Application.ProductName, Font = new Font(Font.FontFamily, 16, FontStyle.Bold), Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleCenter };
-            m_progress = new Label { Dock = DockStyle.Bottom, Height = 28, TextAlign = ContentAlignment.MiddleLeft, Padding = new Padding(8, 0, 0, 0) };
+            Label title = new Label();
+            title.Text = Application.ProductName;
+            title.Font = new Font(Font.FontFamily, 16, FontStyle.Bold);
+            title.Dock = DockStyle.Fill;
+            title.TextAlign = ContentAlignment.MiddleCenter;
+            m_progress = new Label();
+            m_progress.Dock = DockStyle.Bottom;
+            m_progress.Height = 28;
+            m_progress.TextAlign = ContentAlignment.MiddleLeft;
+            m_progress.Padding = new Padding(8, 0, 0, 0);
             Controls.Add(title);
             Controls.Add(m_progress);
         }
@@ -30,9 +40,9 @@ namespace Seagull.Framework.About
         {
             get
             {
-                if (s_instance == null || s_instance.IsDisposed)
-                    s_instance = new Splash();
-                return s_instance;
+                if (m_instance == null || m_instance.IsDisposed)
+                    m_instance = new Splash();
+                return m_instance;
             }
         }
 
@@ -43,14 +53,17 @@ namespace Seagull.Framework.About
             set
             {
                 if (IsHandleCreated && InvokeRequired)
-                {
-                    BeginInvoke(new MethodInvoker(delegate { LoadingProgressText = value; }));
-                    return;
-                }
-                m_progress.Text = value;
-                if (Visible)
-                    m_progress.Refresh();
+                    BeginInvoke(new DelegateSetText(SetLoadingProgressText), value);
+                else
+                    SetLoadingProgressText(value);
             }
+        }
+
+        private void SetLoadingProgressText(string text)
+        {
+            m_progress.Text = text;
+            if (Visible)
+                m_progress.Refresh();
         }
     }
 }

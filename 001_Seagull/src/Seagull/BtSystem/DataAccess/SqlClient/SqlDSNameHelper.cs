@@ -9,7 +9,7 @@ namespace Seagull.BtSystem.DataAccess.SqlClient
     /// </summary>
     public class SqlDSNameHelper
     {
-        readonly string m_server, m_instance;
+        private readonly string m_server, m_instance;
 
         public SqlDSNameHelper(string dataSource)
         {

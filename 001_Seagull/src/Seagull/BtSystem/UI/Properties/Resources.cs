@@ -6,15 +6,15 @@ namespace Seagull.BtSystem.UI.Properties
     /// <summary>The shared message images, drawn once as 16x16 bitmaps.</summary>
     public static class Resources
     {
-        static Bitmap s_error, s_warning;
+        private static Bitmap m_error, m_warning;
 
         /// <summary>A red disc with a white cross.</summary>
-        public static Bitmap error { get { return s_error ?? (s_error = Draw(Color.Firebrick, false)); } }
+        public static Bitmap error { get { return m_error ?? (m_error = Draw(Color.Firebrick, false)); } }
 
         /// <summary>A yellow triangle with an exclamation mark.</summary>
-        public static Bitmap Warning { get { return s_warning ?? (s_warning = Draw(Color.Gold, true)); } }
+        public static Bitmap Warning { get { return m_warning ?? (m_warning = Draw(Color.Gold, true)); } }
 
-        static Bitmap Draw(Color color, bool triangle)
+        private static Bitmap Draw(Color color, bool triangle)
         {
             Bitmap bmp = new Bitmap(16, 16);
             using (Graphics g = Graphics.FromImage(bmp))
@@ -23,7 +23,7 @@ namespace Seagull.BtSystem.UI.Properties
                 g.SmoothingMode = SmoothingMode.AntiAlias;
                 if (triangle)
                 {
-                    g.FillPolygon(fill, new[] { new Point(8, 0), new Point(15, 15), new Point(0, 15) });
+                    g.FillPolygon(fill, new Point[] { new Point(8, 0), new Point(15, 15), new Point(0, 15) });
                     g.FillRectangle(Brushes.Black, 7, 5, 2, 6);
                     g.FillRectangle(Brushes.Black, 7, 12, 2, 2);
                 }
