@@ -127,7 +127,7 @@ namespace Security.Tests.Viewer
         }
 
         /// <summary>A plug-in that can search; its searches start and the test says how they end.</summary>
-        class TestPlugin : ViewerPluginBase, IViewerPlugin, ISupportSearch
+        internal class TestPlugin : ViewerPluginBase, IViewerPlugin, ISupportSearch
         {
             public int Populated, Cleared;
             public string Filter = "Errors";
@@ -166,7 +166,7 @@ namespace Security.Tests.Viewer
             typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
         }
 
-        static ComboBoxEdit SearchBox(TestPlugin plugin, out BarEditItem parent, out BarButtonItem button, out SRepositoryItemSearchBox box)
+        internal static ComboBoxEdit SearchBox(TestPlugin plugin, out BarEditItem parent, out BarButtonItem button, out SRepositoryItemSearchBox box)
         {
             box = new SRepositoryItemSearchBox { IdleText = "Search" };
             parent = new BarEditItem { Edit = box };
