@@ -190,6 +190,8 @@ namespace Explorer.Plugin.Example
             _timeSpanLabel.Caption = Strings.Get("TimeSpan");
             m_searchButton.Caption = Strings.Get("Search");
             m_search.IdleText = Strings.Get("Search");
+            for (int i = 0; i < Severities.Length; i++)
+                _buttonFilterManager.SetCaption(m_severityButtons[i], Strings.Get(Severities[i]));
             foreach (GridColumn column in _filteredView.Columns)
                 column.Caption = Strings.Get(column.FieldName);
             Fill(m_filterView.Properties, "Predefined", "Custom");

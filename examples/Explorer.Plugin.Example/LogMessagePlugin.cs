@@ -24,6 +24,7 @@ namespace Explorer.Plugin.Example
     {
         private readonly TextBox m_criteria = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical };
         private readonly LogMessageControl m_control;
+        private LogView m_view;
 
         public event DelegateISupportSearch FailedSearch;
         public event DelegateISupportSearch SuccessfulSearch;
@@ -43,7 +44,7 @@ namespace Explorer.Plugin.Example
         public string PreviewName { get { return string.Empty; } }
         public Control DetailControl { get { return m_criteria; } }
         public Control PreviewControl { get { return null; } }
-        public string CurrentFilterName { get { return GetViewTitleName(m_control.View); } }
+        public string CurrentFilterName { get { return GetViewTitleName(m_view); } }
         public string Criteria { get { return m_control.SearchText; } }
 
         public virtual bool LoadPlugin()
@@ -76,7 +77,7 @@ namespace Explorer.Plugin.Example
 
         public void Populate(NavBarItem item)
         {
-            m_control.View = (LogView)item.Tag;
+            m_control.View = m_view = (LogView)item.Tag;
             Populate();
         }
 

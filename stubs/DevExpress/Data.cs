@@ -263,15 +263,18 @@ namespace DevExpress.Data.Filtering
             string[] a = Args.Select(o => o.ToSql(column, args)).ToArray();
             switch (Name.ToLowerInvariant())
             {
-                case "contains": return "(" + a[0] + " LIKE '%' + " + a[1] + " + '%')";
-                case "startswith": return "(" + a[0] + " LIKE " + a[1] + " + '%')";
-                case "endswith": return "(" + a[0] + " LIKE '%' + " + a[1] + ")";
+                case "contains": return "(" + a[0] + " LIKE '%' + " + Literal(a[1]) + " + '%')";
+                case "startswith": return "(" + a[0] + " LIKE " + Literal(a[1]) + " + '%')";
+                case "endswith": return "(" + a[0] + " LIKE '%' + " + Literal(a[1]) + ")";
                 case "isnullorempty": return "(" + a[0] + " IS NULL OR " + a[0] + " = '')";
                 default: throw new NotSupportedException("Criteria function " + Name);
             }
         }
 
         public override string ToString() { return Name + "(" + string.Join(", ", Args.Select(o => o.ToString()).ToArray()) + ")"; }
+
+        /// <summary>A LIKE pattern matching the text as it is: its wildcards [, % and _ are bracketed.</summary>
+        static string Literal(string sql) { return "REPLACE(REPLACE(REPLACE(" + sql + ", '[', '[[]'), '%', '[%]'), '_', '[_]')"; }
     }
 
     /// <summary>Recursive-descent parser: Or, And, Not, comparisons (= &lt;&gt; &lt; &gt; Like Between In Is Null), unary minus, operands.</summary>

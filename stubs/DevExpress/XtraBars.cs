@@ -91,7 +91,7 @@ namespace DevExpress.XtraBars
         protected override ToolStripItem CreateToolItem() { return new ToolStripLabel(); }
     }
 
-    /// <summary>A bar item holding an editor made from its Edit repository item; HiddenEditor is raised (sender: the editor) when the editor loses focus.</summary>
+    /// <summary>A bar item holding an editor made from its Edit repository item; HiddenEditor is raised (sender: the editor) when the editor loses focus, as on Esc.</summary>
     public class BarEditItem : BarItem
     {
         object m_value;
@@ -121,7 +121,10 @@ namespace DevExpress.XtraBars
             if (m_value != null) m_editor.EditValue = m_value;
             m_editor.EditValueChanged += (s, e) => EditValue = m_editor.EditValue;
             m_editor.Leave += (s, e) => HiddenEditor?.Invoke(m_editor, new ItemClickEventArgs(this));
-            return new ToolStripControlHost(m_editor);
+            ToolStripControlHost host = new ToolStripControlHost(m_editor);
+            // Esc ends the editing (after the item's own handlers): the focus moves on from the bar to the next control beside it
+            Edit.KeyDown += (s, e) => { if (s == m_editor && e.KeyCode == Keys.Escape) host.Owner?.Parent?.SelectNextControl(host.Owner, true, true, false, true); };
+            return host;
         }
     }
 }

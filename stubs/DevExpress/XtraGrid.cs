@@ -20,7 +20,7 @@ namespace DevExpress.XtraGrid
         readonly DataGridView m_table = new DataGridView
         {
             Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false, AllowUserToDeleteRows = false,
-            SelectionMode = DataGridViewSelectionMode.FullRowSelect, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.DisplayedCells,
+            SelectionMode = DataGridViewSelectionMode.FullRowSelect,
         };
         object m_dataSource;
         BaseView m_mainView;
@@ -75,6 +75,13 @@ namespace DevExpress.XtraGrid
                 foreach (GridColumn c in view.Columns.Where(c => c.Visible))
                     m_table.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = c.FieldName, HeaderText = c.Caption ?? c.FieldName, Name = c.FieldName, Width = c.Width });
             m_table.DataSource = m_rows;
+        }
+
+        /// <summary>Shows a column's current caption and width.</summary>
+        internal void ShowColumn(GridColumn column)
+        {
+            DataGridViewColumn shown = m_table.Columns.Contains(column.FieldName) ? m_table.Columns[column.FieldName] : null;
+            if (shown != null) { shown.HeaderText = column.Caption ?? column.FieldName; shown.Width = column.Width; m_table.Invalidate(); }
         }
 
         void SortBy(string fieldName)
@@ -247,10 +254,13 @@ namespace DevExpress.XtraGrid.Columns
 
     public class GridColumn
     {
+        string m_caption;
+        int m_width = 75;
+
         public string FieldName { get; set; }
-        public string Caption { get; set; }
+        public string Caption { get { return m_caption; } set { m_caption = value; View?.GridControl?.ShowColumn(this); } }
         public bool Visible { get; set; } = true;
-        public int Width { get; set; } = 75;
+        public int Width { get { return m_width; } set { m_width = value; View?.GridControl?.ShowColumn(this); } }
         public ColumnView View { get; internal set; }
 
         /// <summary>The parts of the view's active filter (its And terms) that read only this column.</summary>

@@ -78,7 +78,7 @@ namespace DevExpress.XtraLayout
         }
     }
 
-    /// <summary>Places the items of its Root group one under the other; groups other than Root get a clickable header.</summary>
+    /// <summary>Places the items of its Root group one under the other (an item without a caption beside the captioned one before it); groups other than Root get a clickable header.</summary>
     public class LayoutControl : Panel, ISupportInitialize
     {
         const int Gap = 4;
@@ -127,20 +127,32 @@ namespace DevExpress.XtraLayout
                 y += 20 + Gap;
             }
             show = show && group.Shown && group.Expanded;
+            Control captioned = null;
             foreach (BaseLayoutItem item in group.Items)
             {
                 LayoutControlGroup inner = item as LayoutControlGroup;
                 LayoutControlItem row = item as LayoutControlItem;
+                Control before = captioned;
+                captioned = null;
                 if (inner != null) { Arrange(inner, x + (group == m_root ? 0 : 8), ref y, show); continue; }
                 if (row == null || row.Control == null) continue;
                 if (row.Control.Parent != this) Controls.Add(row.Control);
                 row.Control.Visible = show && row.Shown;
                 if (!row.Control.Visible) continue;
                 int textWidth = row.TextVisible && row.Text.Length > 0 ? TextRenderer.MeasureText(row.Text, Font).Width : 0;
+                if (textWidth == 0 && before != null)
+                {
+                    // an item without a caption right after a captioned one shares its row (a date and its time)
+                    before.Width = (before.Width - Gap) / 2;
+                    row.Control.SetBounds(before.Right + Gap, before.Top, before.Width, row.Control.Height);
+                    y = Math.Max(y, before.Top + row.Control.Height + Gap);
+                    continue;
+                }
                 if (textWidth > 0) m_texts.Add(new KeyValuePair<Rectangle, BaseLayoutItem>(new Rectangle(x, y, textWidth, row.Control.Height), row));
                 int left = x + textWidth + (textWidth > 0 ? row.TextToControlDistance : 0);
                 row.Control.SetBounds(left, y, Math.Max(20, Width - left - Gap), row.Control.Height);
                 y += row.Control.Height + Gap;
+                if (textWidth > 0) captioned = row.Control;
             }
         }
 

@@ -84,9 +84,18 @@ namespace Security.Tests.Viewer
                 Assert.Same(host.Plugins.Plugins[target], host.Viewer.CurrentPluginControl.Plugin);
         }
 
+        /// <summary>Puts the viewer in English, the language the tests' texts assume, whatever language the user chose; the user's language comes back after.</summary>
+        sealed class English : IDisposable
+        {
+            readonly CultureInfo m_before = GeneralPreferences.CurrentCulture;
+            public English() { GeneralPreferences.CurrentCulture = new CultureInfo("en-US"); }
+            public void Dispose() { GeneralPreferences.CurrentCulture = m_before; }
+        }
+
         [Fact]
         public void GridScreenFiltersByTimeSpanViewAndButtonsAndExportsItsTitle()
         {
+            using (new English())
             using (HostForm host = new HostForm(PluginFolder(), null))
             {
                 LogMessagePlugin plugin = (LogMessagePlugin)host.Plugins.Plugins[1];
@@ -134,22 +143,20 @@ namespace Security.Tests.Viewer
         [Fact]
         public void LanguageChangeRelocalizesThePluginsAndTheParentControl()
         {
-            CultureInfo before = GeneralPreferences.CurrentCulture;
+            using (new English())
             using (HostForm host = new HostForm(PluginFolder(), null))
             {
                 IViewerPlugin plugin = host.Plugins.Plugins[1];
+                ToolStrip bar = plugin.MainControl.Controls.OfType<ToolStrip>().Single();
+                DataGridView table = plugin.MainControl.Controls.OfType<GridControl>().Single().Controls.OfType<DataGridView>().Single();
                 int width = host.Viewer.NavPanel.Width;
-                try
-                {
-                    GeneralPreferences.CurrentCulture = new CultureInfo("de-DE");
-                    Assert.Equal("Protokollmeldungen", plugin.NavGroup.Caption);
-                    Assert.Equal("Benutzerdefinierter Filter", plugin.NavGroup.ItemLinks[(int)LogView.CustomFilter].Caption);
-                    Assert.True(host.Viewer.NavPanel.Width > width);
-                }
-                finally
-                {
-                    GeneralPreferences.CurrentCulture = before;
-                }
+                Assert.Equal("Log Messages - All Messages", bar.Items[0].Text);
+                GeneralPreferences.CurrentCulture = new CultureInfo("de-DE");
+                Assert.Equal("Protokollmeldungen", plugin.NavGroup.Caption);
+                Assert.Equal("Benutzerdefinierter Filter", plugin.NavGroup.ItemLinks[(int)LogView.CustomFilter].Caption);
+                Assert.True(host.Viewer.NavPanel.Width > width);
+                Assert.Contains(bar.Items.Cast<ToolStripItem>(), i => i.Text.StartsWith("Fehler"));
+                Assert.Equal(new[] { "Meldung:400" }, table.Columns.Cast<DataGridViewColumn>().Where(c => c.Name == "Text").Select(c => c.HeaderText + ":" + c.Width));
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -84,6 +85,7 @@ namespace Security.Tests.Viewer
             Assert.True(p.Manager.IsCustomTimeMode);
             Assert.Equal(150, p.Layout.Height);
             Assert.Equal(LayoutVisibility.Always, p.DateFromItem.Visibility);
+            Assert.InRange(p.TimeTo.Bottom, p.TimeTo.Height, p.Layout.Height);   // From and To, date and time, show within the panel
             events.Clear();
             p.DateFrom.DateTime = p.DateTo.DateTime = new DateTime(2020, 1, 2);
             p.TimeFrom.Time = new DateTime(2000, 5, 6, 18, 0, 0);
@@ -207,6 +209,31 @@ namespace Security.Tests.Viewer
             Assert.Equal("Search", edit.Text);
             Assert.Equal(0, button.ImageIndex);
             Assert.False(button.Enabled);
+        }
+
+        [Fact]
+        public void EscapeEndsTheEditingSoTheNextTypedTextIsSearched()
+        {
+            var plugin = new TestPlugin();
+            var edit = SearchBox(plugin, out BarEditItem parent, out _, out _);
+            using (var form = new Form())
+            {
+                var bar = new ToolStrip();
+                bar.Items.Add(parent.ToolItem);
+                form.Controls.AddRange(new Control[] { new TextBox(), bar });
+                form.Show();
+                foreach (string text in new[] { "abc", "toner" })
+                {
+                    // the user clicks into the box, types and presses Enter, the search succeeds, and Esc clears it
+                    edit.Controls[0].Focus();
+                    edit.Text = text;
+                    Raise(edit.Controls[0], "OnKeyDown", new KeyEventArgs(Keys.Return));
+                    plugin.End(true);
+                    Assert.Equal(text, plugin.Criteria);
+                    Raise(edit.Controls[0], "OnKeyDown", new KeyEventArgs(Keys.Escape));
+                    Assert.False(edit.ContainsFocus);
+                }
+            }
         }
 
         [Fact]
@@ -411,7 +438,10 @@ namespace Security.Tests.Viewer
             {
                 foreach (SeagullMessage box in Application.OpenForms.OfType<SeagullMessage>().ToList())
                 {
-                    texts.Add(box.Controls["message"].Text);
+                    // a text shown whole, with OK below it, is given as it is
+                    Control label = box.Controls["message"], ok = (Control)box.AcceptButton;
+                    bool whole = label.Height >= TextRenderer.MeasureText(label.Text, label.Font, new Size(label.Width, 0), TextFormatFlags.WordBreak).Height && ok.Top > label.Bottom;
+                    texts.Add(whole ? label.Text : "cut: " + label.Text);
                     box.Close();
                 }
             };

@@ -55,6 +55,18 @@ namespace Seagull.BtSystem.DevExpressUtil
                 entry.Filter = filterString;
         }
 
+        /// <summary>Gives a button a new caption (e.g. after a language change); the count it shows stays.</summary>
+        public void SetCaption(BarButtonItem button, string caption)
+        {
+            foreach (Entry entry in m_entries)
+            {
+                if (entry.Button != button)
+                    continue;
+                button.Caption = caption + button.Caption.Substring(entry.Caption.Length);
+                entry.Caption = caption;
+            }
+        }
+
         public bool IsVisible { get; private set; }
 
         public void SetButtonsVisible(bool visible)

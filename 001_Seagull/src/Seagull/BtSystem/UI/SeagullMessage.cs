@@ -22,10 +22,11 @@ namespace Seagull.BtSystem.UI
             AutoSizeMode = AutoSizeMode.GrowAndShrink;
             Padding = new Padding(12);
             PictureBox picture = new PictureBox { Image = icon, Size = new Size(32, 32), SizeMode = PictureBoxSizeMode.Zoom, Location = new Point(12, 12) };
-            Label label = new Label { Name = "message", Text = text, AutoSize = true, MaximumSize = new Size(400, 0), Location = new Point(56, 12) };
+            // sized to the wrapped text: an auto-sized label with a maximum width stays one line tall under Mono
+            Label label = new Label { Name = "message", Text = text, Size = TextRenderer.MeasureText(text, Font, new Size(400, 0), TextFormatFlags.WordBreak), Location = new Point(56, 12) };
             Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
             Controls.AddRange(new Control[] { picture, label, ok });
-            ok.Location = new Point(56, System.Math.Max(label.PreferredSize.Height, 32) + 24);
+            ok.Location = new Point(56, System.Math.Max(label.Height, 32) + 24);
             AcceptButton = CancelButton = ok;
         }
 
