@@ -29,14 +29,14 @@ namespace Seagull.BtSystem.UI
             Label label = new Label();
             label.Name = "message";
             label.Text = text;
-            label.AutoSize = true;
-            label.MaximumSize = new Size(400, 0);
+            // sized to the wrapped text: an auto-sized label with a maximum width stays one line tall under Mono
+            label.Size = TextRenderer.MeasureText(text, Font, new Size(400, 0), TextFormatFlags.WordBreak);
             label.Location = new Point(56, 12);
             Button ok = new Button();
             ok.Text = "OK";
             ok.DialogResult = DialogResult.OK;
             Controls.AddRange(new Control[] { picture, label, ok });
-            ok.Location = new Point(56, System.Math.Max(label.PreferredSize.Height, 32) + 24);
+            ok.Location = new Point(56, System.Math.Max(label.Height, 32) + 24);
             AcceptButton = CancelButton = ok;
         }
 
