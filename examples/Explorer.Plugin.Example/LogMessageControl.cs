@@ -194,8 +194,11 @@ namespace Explorer.Plugin.Example
                 _buttonFilterManager.SetCaption(m_severityButtons[i], Strings.Get(Severities[i]));
             foreach (GridColumn column in _filteredView.Columns)
                 column.Caption = Strings.Get(column.FieldName);
+            int view = m_filterView.SelectedIndex, span = m_filterTimeSpan.SelectedIndex;
             Fill(m_filterView.Properties, "Predefined", "Custom");
             Fill(m_filterTimeSpan.Properties, "All", "Today", "LastWeek", "LastMonth", "CustomRange");
+            m_filterView.SelectedIndex = view;
+            m_filterTimeSpan.SelectedIndex = span;
             m_filterGroup.Text = Strings.Get("Filter");
             string[] texts = { "View", "TimeSpan", "From", "", "To", "", "" };
             for (int i = 0; i < texts.Length; i++)

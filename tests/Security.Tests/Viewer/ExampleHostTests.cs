@@ -10,6 +10,7 @@ using DataViewerHost;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Grid;
+using DevExpress.XtraLayout;
 using DevExpress.XtraTab;
 using Explorer.Plugin.Example;
 using Seagull.BtSystem.BtStringResources;
@@ -144,19 +145,26 @@ namespace Security.Tests.Viewer
         public void LanguageChangeRelocalizesThePluginsAndTheParentControl()
         {
             using (new English())
-            using (HostForm host = new HostForm(PluginFolder(), null))
+            using (HostForm host = new HostForm(PluginFolder(), "Initial Catalog=SystemDatabase"))
             {
                 IViewerPlugin plugin = host.Plugins.Plugins[1];
                 ToolStrip bar = plugin.MainControl.Controls.OfType<ToolStrip>().Single();
                 DataGridView table = plugin.MainControl.Controls.OfType<GridControl>().Single().Controls.OfType<DataGridView>().Single();
                 int width = host.Viewer.NavPanel.Width;
                 Assert.Equal("Log Messages - All Messages", bar.Items[0].Text);
+                ComboBoxEdit[] panel = plugin.MainControl.Controls.OfType<LayoutControl>().Single().Controls.OfType<ComboBoxEdit>().ToArray();
+                panel[0].SelectedIndex = 0;
+                panel[1].SelectedIndex = 2;
                 GeneralPreferences.CurrentCulture = new CultureInfo("de-DE");
+                Assert.Equal(new[] { "Vordefiniert", "Letzte Woche" }, panel.Select(c => c.Text));
                 Assert.Equal("Protokollmeldungen", plugin.NavGroup.Caption);
                 Assert.Equal("Benutzerdefinierter Filter", plugin.NavGroup.ItemLinks[(int)LogView.CustomFilter].Caption);
                 Assert.True(host.Viewer.NavPanel.Width > width);
                 Assert.Contains(bar.Items.Cast<ToolStripItem>(), i => i.Text.StartsWith("Fehler"));
                 Assert.Equal(new[] { "Meldung:400" }, table.Columns.Cast<DataGridViewColumn>().Where(c => c.Name == "Text").Select(c => c.HeaderText + ":" + c.Width));
+                host.Show();
+                host.Viewer.NavBar.ClickLink(plugin.NavGroup.ItemLinks[(int)LogView.CustomFilter]);
+                Assert.Matches(@"^\[UTC\] Between\(\d+, \d+\)$", ((TextBox)plugin.DetailControl).Text);
             }
         }
     }
