@@ -101,11 +101,7 @@ namespace Explorer.Plugin.Example
         public LogView View
         {
             get { return m_view; }
-            set
-            {
-                m_view = value;
-                AllowCustomFilterControls(FilterIsCustom((int)value));
-            }
+            set { m_view = value; }
         }
 
         /// <summary>The text the search box applies to the messages; empty for none.</summary>

@@ -13,6 +13,9 @@ namespace Security.Tests.Viewer
             Assert.Equal(@"O''Neil 50\% a\\b", DataHelper.FilterSqlWhereClause(@"O'Neil 50% a\b"));
             Assert.Equal(@"SELECT * FROM T WHERE N LIKE '50\%' {escape '\'}",
                 DataHelper.FilterSqlSelectTemplate("SELECT * FROM T WHERE N LIKE '{0}'", "50%"));
+            // a null argument is written empty and the arguments after it are still escaped
+            Assert.Equal(@"SELECT * FROM T WHERE A = '' AND N = 'O''Neil' {escape '\'}",
+                DataHelper.FilterSqlSelectTemplate("SELECT * FROM T WHERE A = '{0}' AND N = '{1}'", null, "O'Neil"));
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using DataViewerHost;
@@ -49,6 +50,17 @@ namespace Security.Tests.Viewer
             Assert.Contains(string.Format(BtStrings.IDS_LOADING_MODULE, "Explorer.Plugin.Example.dll"), steps);
             Assert.Contains(string.Format(BtStrings.IDS_LOADING_MODULE, "Explorer.Plugin.TestSide.dll"), steps);
             Assert.Equal(BtStrings.IDS_LOADING_FINALIZING, steps.Last());
+        }
+
+        [Fact]
+        public void PluginsTakeTheirDesiredIndexWhateverTheirListOrder()
+        {
+            var collection = new ViewerPluginCollection();
+            IViewerPlugin any = new PlacedPlugin(-1), second = new PlacedPlugin(1), first = new PlacedPlugin(0);
+            var list = (List<IViewerPlugin>)typeof(ViewerPluginCollection).GetField("m_list", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(collection);
+            list.AddRange(new[] { any, second, first });
+            typeof(ViewerPluginCollection).GetMethod("ReorderList", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(collection, null);
+            Assert.Equal(new[] { first, second, any }, collection.Plugins);
         }
 
         [Fact]
@@ -120,8 +132,12 @@ namespace Security.Tests.Viewer
                 view.Columns["Text"].Width = 111;
                 host.Viewer.NavBar.ClickLink(links[(int)LogView.CustomFilter]);
                 view.Columns["Text"].Width = 222;
+                Assert.True(view.OptionsCustomization.AllowGroup);
                 host.Viewer.NavBar.ClickLink(links[(int)LogView.AllMessages]);
                 Assert.Equal(111, view.Columns["Text"].Width);
+                // back from the custom filter: the time span shows again and grouping is off
+                Assert.True(bar.Items.OfType<ToolStripControlHost>().Single(h => h.Control == timeSpan).Available);
+                Assert.False(view.OptionsCustomization.AllowGroup);
                 host.Viewer.NavBar.ClickLink(links[(int)LogView.CustomFilter]);
                 Assert.Equal(222, view.Columns["Text"].Width);
 
@@ -179,6 +195,13 @@ namespace Security.Tests.Viewer
     public class LastPlugin : LogMessagePlugin
     {
         public override int DesiredIndex { get { return 5; } }
+    }
+
+    class PlacedPlugin : ViewerJobsTests.TestPlugin
+    {
+        readonly int m_index;
+        public PlacedPlugin(int index) { m_index = index; }
+        public override int DesiredIndex { get { return m_index; } }
     }
 
     public class UnloadedPlugin : LogMessagePlugin

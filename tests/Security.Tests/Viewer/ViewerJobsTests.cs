@@ -285,6 +285,21 @@ namespace Security.Tests.Viewer
                 Assert.False(form.Visible);
                 Assert.Equal(new[] { 10, 20, 0 }, positions.Take(3));
             }
+
+            // a task that ends after the one-second wait but before the dialog's handle exists closes the dialog once shown
+            var ended = new Thread(() => { });
+            ended.Start();
+            ended.Join();
+            using (var form = new ThreadForm(ended))
+            using (var fallback = new System.Windows.Forms.Timer { Interval = 3000 })
+            {
+                typeof(ThreadForm).GetMethod("WaitForThread", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+                fallback.Tick += delegate { fallback.Stop(); form.Close(); };
+                form.Shown += delegate { fallback.Start(); };
+                var watch = System.Diagnostics.Stopwatch.StartNew();
+                form.ShowDialog();
+                Assert.InRange(watch.ElapsedMilliseconds, 0, 2000);
+            }
         }
 
         [Fact]

@@ -401,6 +401,8 @@ namespace Seagull.DataViewer
                 {
                     if (_buttonFilterManager != null)
                         _buttonFilterManager.SetButtonsVisible(true);
+                    AllowCustomFilterControls(false);
+                    view.GroupEnabled = false;
                 }
 
                 return true;

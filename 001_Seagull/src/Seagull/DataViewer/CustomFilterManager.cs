@@ -410,12 +410,25 @@ namespace Seagull.DataViewer
             key.SetValue("TimeSpan", m_timeSpan.SelectedIndex);
             // Dates are stored as QWord file times so they read back as long, which the casts in
             // LoadFromRegistry expect.
-            key.SetValue("DateFromFT", m_dateFrom.DateTime.ToFileTime(), Microsoft.Win32.RegistryValueKind.QWord);
-            key.SetValue("DateToFT", m_dateTo.DateTime.ToFileTime(), Microsoft.Win32.RegistryValueKind.QWord);
-            key.SetValue("TimeFromFT", m_timeFrom.Time.ToFileTime(), Microsoft.Win32.RegistryValueKind.QWord);
-            key.SetValue("TimeToFT", m_timeTo.Time.ToFileTime(), Microsoft.Win32.RegistryValueKind.QWord);
+            key.SetValue("DateFromFT", ToFileTime(m_dateFrom.DateTime), Microsoft.Win32.RegistryValueKind.QWord);
+            key.SetValue("DateToFT", ToFileTime(m_dateTo.DateTime), Microsoft.Win32.RegistryValueKind.QWord);
+            key.SetValue("TimeFromFT", ToFileTime(m_timeFrom.Time), Microsoft.Win32.RegistryValueKind.QWord);
+            key.SetValue("TimeToFT", ToFileTime(m_timeTo.Time), Microsoft.Win32.RegistryValueKind.QWord);
 
             key.SetValue("FilterExpanded", m_filterLayoutGroup.Expanded.ToString());
+        }
+
+        /// <summary>
+        /// The value as a file time. A date before file times begin (1601), such as an empty
+        /// editor's or a time editor's year-one date part, keeps its time of day on 2 January 1601.
+        /// </summary>
+        private static long ToFileTime(DateTime value)
+        {
+            if (value.Year < 1602)
+            {
+                value = new DateTime(1601, 1, 2).Add(value.TimeOfDay);
+            }
+            return value.ToFileTime();
         }
 
         /// <summary>

@@ -172,6 +172,11 @@ namespace Seagull.DataViewer
         private void ThreadForm_Shown(object sender, EventArgs e)
         {
             Cursor.Current = Cursors.WaitCursor;
+            // A task that ended before the handle existed could not queue Close in WaitForThread.
+            if (!m_thread.IsAlive)
+            {
+                Close();
+            }
         }
 
         private void ThreadForm_FormClosed(object sender, FormClosedEventArgs e)

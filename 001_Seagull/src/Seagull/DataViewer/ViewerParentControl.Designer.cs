@@ -10,6 +10,10 @@ namespace Seagull.DataViewer
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                GeneralPreferences.LanguageChanging -= new DelegateCulture(Localize);
+            }
             base.Dispose(disposing);
         }
 

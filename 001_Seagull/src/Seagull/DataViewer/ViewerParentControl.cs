@@ -134,6 +134,7 @@ namespace Seagull.DataViewer
             m_navBarImages.AddImage(Properties.Resources.Inventory.ToBitmap());
             this.m_tabs.DialogKeyProcessingEnabled = false;
             // Language changes can come from any thread; Localize marshals them to the UI thread.
+            // Dispose ends the subscription.
             GeneralPreferences.LanguageChanging += new DelegateCulture(Localize);
             InitializePlugins(plugins);
             // Runs after the plugins are added, so the saved tab index refers to existing pages.
@@ -421,6 +422,8 @@ namespace Seagull.DataViewer
                         }
                     }
                 }
+                itemFont.Dispose();
+                graphics.Dispose();
                 // The maximum is raised before the width is assigned, so the new width is not held
                 // back by an older, smaller limit.
                 Seagull.BtSystem.DevExpressUtil.DockPanelHelper.SetMaxWidth(this.NavPanel, width + NavBarMaxWidthBuffer);

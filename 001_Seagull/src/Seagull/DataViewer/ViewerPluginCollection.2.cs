@@ -65,7 +65,7 @@ namespace Seagull.DataViewer
 		/// </summary>
 		protected void ReorderList()
 		{
-			Dictionary<int, IViewerPlugin> d;
+			SortedDictionary<int, IViewerPlugin> d;
 			IViewerPlugin p;
 			string s;
 
@@ -76,7 +76,7 @@ namespace Seagull.DataViewer
 					return;
 				}
 
-				d = new Dictionary<int, IViewerPlugin>();
+				d = new SortedDictionary<int, IViewerPlugin>();
 
 				foreach (IViewerPlugin p0 in m_list)
 				{
@@ -93,7 +93,7 @@ namespace Seagull.DataViewer
 					return;
 				}
 
-				// Moves are applied in dictionary enumeration order, so a later move can shift a
+				// Moves are applied from the lowest index up, so no later move inserts in front of a
 				// plugin already placed. An index past the end appends the plugin instead.
 				foreach (int i in d.Keys)
 				{
@@ -125,15 +125,15 @@ namespace Seagull.DataViewer
 		/// <param name="culture">new culture</param>
 		private void GeneralPreferences_OnLanguageChanging(CultureInfo culture)
 		{
-			try
+			foreach (IViewerPlugin p in m_list)
 			{
-				foreach (IViewerPlugin p in m_list)
+				try
 				{
 					p.Localize(culture);
 				}
-			}
-			catch
-			{
+				catch
+				{
+				}
 			}
 		}
 

@@ -55,12 +55,14 @@ namespace Seagull.DataViewer {
         /// wants 0 the result is [C,A,B].
         /// </summary>
         protected void ReorderList() {
-            Dictionary<int, IViewerPlugin> indexList;
+            SortedDictionary<int, IViewerPlugin> indexList;
             try {
                 if (m_list.Count < 2)
                     return;
 
-                indexList = new Dictionary<int, IViewerPlugin>();
+                // Sorted, so the moves run from the lowest index up and no later move inserts in
+                // front of a plugin already placed.
+                indexList = new SortedDictionary<int, IViewerPlugin>();
 
                 foreach (IViewerPlugin plugin in m_list) {
                     if (plugin.DesiredIndex >= 0)
@@ -92,12 +94,12 @@ namespace Seagull.DataViewer {
     #endregion
     #region Event Handlers
         void GeneralPreferences_OnLanguageChanging(System.Globalization.CultureInfo culture) {
-            try {
-                // A failing plugin stops localization of the ones after it.
-                foreach (IViewerPlugin plugin in m_list) {
+            // A failing plugin does not stop localization of the ones after it.
+            foreach (IViewerPlugin plugin in m_list) {
+                try {
                     plugin.Localize(culture);
-                }
-            } catch { }
+                } catch { }
+            }
         }
     #endregion
     #region Public Methods

@@ -315,9 +315,8 @@ namespace Seagull.DataViewer.DataAccess
             {
                 try
                 {
-                    // A null result here is not handled on every path below: the fallback branches
-                    // read jobState.FallbackResourceValue, and the catch turns any failure into
-                    // the unknown text.
+                    // A null result here is treated as an "Unknown" job state when a printer
+                    // status exists; otherwise the catch turns the failure into the unknown text.
                     JobState jobState = JobState.GetJobState(this.JobStateID);
                     if (jobState != null && !String.IsNullOrEmpty(jobState.Description))
                     {
@@ -331,7 +330,7 @@ namespace Seagull.DataViewer.DataAccess
                             // When the job state falls back to "Unknown", the printer status alone
                             // is the best description, so it is shown without the printer-status
                             // caption.
-                            if (jobState.FallbackResourceValue == "Unknown")
+                            if (jobState == null || jobState.FallbackResourceValue == "Unknown")
                             {
                                 return printerStatus.Status;
                             }

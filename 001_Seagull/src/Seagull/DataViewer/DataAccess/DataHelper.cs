@@ -140,19 +140,23 @@ namespace Seagull.DataViewer.DataAccess {
         /// The clause must not be null, because Replace would throw on it.
         /// </summary>
         public static string FilterSqlWhereClause(string clause) {
-            // Quotes are doubled first, then backslashes, then percent signs. Doing the backslash
-            // step after the percent step would double the backslash just added in front of each
-            // "%". For example, O'Neil becomes O''Neil.
+            // Quotes are doubled first, then backslashes, then the LIKE wildcards. Doing the
+            // backslash step after the wildcard steps would double the backslash just added in
+            // front of each "%", "_" or "[". For example, O'Neil becomes O''Neil.
             clause = clause.Replace("'", "''");
             clause = clause.Replace("\\", "\\\\");
             clause = clause.Replace("%", "\\%");
+            clause = clause.Replace("_", "\\_");
+            clause = clause.Replace("[", "\\[");
             return clause;
         }
         public static string FilterSqlSelectTemplate(string selectTemplate, params string[] arguments) {
             try {
-                // This rewrites the caller's arguments array in place.
+                // This rewrites the caller's arguments array in place. A null argument stays null,
+                // which string.Format writes as empty text.
                 for (int i = 0; i < arguments.Length; i++) {
-                    arguments[i] = FilterSqlWhereClause(arguments[i]);
+                    if (arguments[i] != null)
+                        arguments[i] = FilterSqlWhereClause(arguments[i]);
                 }
                 // Appending the escape clause tells the ODBC driver that a backslash escapes the
                 // next character, so the "\%" written by FilterSqlWhereClause matches a literal

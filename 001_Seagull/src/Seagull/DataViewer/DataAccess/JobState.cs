@@ -109,9 +109,12 @@ namespace Seagull.DataViewer.DataAccess
                     }
                 }
 
-                // This read is outside the lock, and an ID missing from the table throws
-                // KeyNotFoundException, which the catch turns into a null return.
-                return m_cachedStates[jobStateID];
+                // An ID missing from the table throws KeyNotFoundException, which the catch turns
+                // into a null return.
+                lock (m_cachedStates)
+                {
+                    return m_cachedStates[jobStateID];
+                }
             }
             catch
             {
@@ -190,8 +193,16 @@ namespace Seagull.DataViewer.DataAccess
                 try
                 {
                     // When the resource is missing, GetString returns null rather than throwing,
-                    // so the fallback text is used only when an exception is raised.
-                    return BtStrings.ResourceManager.GetString(this.ResourceName);
+                    // so the fallback text is used then as well as when an exception is raised.
+                    string value = BtStrings.ResourceManager.GetString(this.ResourceName);
+                    if (value != null)
+                    {
+                        return value;
+                    }
+                    else
+                    {
+                        return this.FallbackResourceValue;
+                    }
                 }
                 catch
                 {

@@ -459,7 +459,9 @@ namespace Seagull.DataViewer.DataAccess
         }
         public string GetPrintJobCriteria()
         {
-            if (!SearchLoaded)
+            // The table is read once, so a DropCache on another thread cannot null it mid-loop.
+            System.Data.DataTable table = m_table;
+            if (table == null)
                 return string.Empty;
             // DropCache sets this field to empty rather than null, so empty means "not built yet".
             // The result is then built once per loaded search.
@@ -468,7 +470,7 @@ namespace Seagull.DataViewer.DataAccess
 
             List<int> keysList = new List<int>();
             int printJobID;
-            foreach (System.Data.DataRow dr in m_table.Rows)
+            foreach (System.Data.DataRow dr in table.Rows)
             {
                 // Column 0 is PrintJobID, matching the column order of QueryText. Duplicates are
                 // skipped because one job can match through many objects. For example, rows
@@ -478,22 +480,25 @@ namespace Seagull.DataViewer.DataAccess
                     keysList.Add(printJobID);
 
             }
-            m_savedPrintJobCriteria = DxGridUtility.BuildCriteria(keysList, "PrintJobID");
-            return m_savedPrintJobCriteria;
+            string crit = DxGridUtility.BuildCriteria(keysList, "PrintJobID");
+            if (table == m_table)
+                m_savedPrintJobCriteria = crit;
+            return crit;
         }
         public string GetLabelObjectCriteria(long printJobId)
         {
-            if (!SearchLoaded)
+            // The table is read once, so a DropCache on another thread cannot null it mid-loop,
+            // and criteria built from a table that was dropped meanwhile are not kept.
+            System.Data.DataTable table = m_table;
+            if (table == null)
                 return string.Empty;
 
-            // The dictionaries are locked, but m_table is not. A concurrent DropCache can dispose
-            // or clear the table while this loop reads it.
             lock (m_savedLabelObjectCriteria)
                 if (m_savedLabelObjectCriteria.ContainsKey(printJobId))
                     return m_savedLabelObjectCriteria[printJobId];
 
             List<int> keysList = new List<int>();
-            foreach (System.Data.DataRow dr in m_table.Rows)
+            foreach (System.Data.DataRow dr in table.Rows)
             {
 
                 int printJobID = (int)dr[0];
@@ -508,12 +513,14 @@ namespace Seagull.DataViewer.DataAccess
             }
             string crit = DxGridUtility.BuildCriteria(keysList, "ObjectID");
             lock (m_savedLabelObjectCriteria)
-                m_savedLabelObjectCriteria.Add(printJobId, crit);
+                if (table == m_table)
+                    m_savedLabelObjectCriteria[printJobId] = crit;
             return crit;
         }
         public string GetLabelCriteria(long printJobId)
         {
-            if (!SearchLoaded)
+            System.Data.DataTable table = m_table;
+            if (table == null)
                 return string.Empty;
 
             lock (m_savedLabelCriteria)
@@ -521,7 +528,7 @@ namespace Seagull.DataViewer.DataAccess
                     return m_savedLabelCriteria[printJobId];
 
             List<int> keysList = new List<int>();
-            foreach (System.Data.DataRow dr in m_table.Rows)
+            foreach (System.Data.DataRow dr in table.Rows)
             {
 
                 int printJobID = (int)dr[0];
@@ -534,7 +541,8 @@ namespace Seagull.DataViewer.DataAccess
             }
             string crit = DxGridUtility.BuildCriteria(keysList, "PrintedLabelID");
             lock (m_savedLabelCriteria)
-                m_savedLabelCriteria.Add(printJobId, crit);
+                if (table == m_table)
+                    m_savedLabelCriteria[printJobId] = crit;
             return crit;
         }
     }

@@ -121,6 +121,18 @@ namespace Seagull.DataViewer.DevExpressUtil
             XpoDatabaseConnection.Instance.OnBeforeDisconnect +=new DatabaseConnectionDelegate(OnBeforeDisconnect);
         }
 
+        /// <summary>
+        /// Stops listening to the database connection, which outlives this item.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                XpoDatabaseConnection.Instance.OnBeforeDisconnect -= new DatabaseConnectionDelegate(OnBeforeDisconnect);
+            }
+            base.Dispose(disposing);
+        }
+
         /// <summary>  
         /// Use this method if you want the combo box to get focus and be editable   
         /// </summary>  
