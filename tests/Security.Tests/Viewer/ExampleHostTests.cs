@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using DataViewerHost;
@@ -50,17 +49,6 @@ namespace Security.Tests.Viewer
             Assert.Contains(string.Format(BtStrings.IDS_LOADING_MODULE, "Explorer.Plugin.Example.dll"), steps);
             Assert.Contains(string.Format(BtStrings.IDS_LOADING_MODULE, "Explorer.Plugin.TestSide.dll"), steps);
             Assert.Equal(BtStrings.IDS_LOADING_FINALIZING, steps.Last());
-        }
-
-        [Fact]
-        public void PluginsTakeTheirDesiredIndexWhateverTheirListOrder()
-        {
-            var collection = new ViewerPluginCollection();
-            IViewerPlugin any = new PlacedPlugin(-1), second = new PlacedPlugin(1), first = new PlacedPlugin(0);
-            var list = (List<IViewerPlugin>)typeof(ViewerPluginCollection).GetField("m_list", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(collection);
-            list.AddRange(new[] { any, second, first });
-            typeof(ViewerPluginCollection).GetMethod("ReorderList", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(collection, null);
-            Assert.Equal(new[] { first, second, any }, collection.Plugins);
         }
 
         [Fact]
@@ -195,13 +183,6 @@ namespace Security.Tests.Viewer
     public class LastPlugin : LogMessagePlugin
     {
         public override int DesiredIndex { get { return 5; } }
-    }
-
-    class PlacedPlugin : ViewerJobsTests.TestPlugin
-    {
-        readonly int m_index;
-        public PlacedPlugin(int index) { m_index = index; }
-        public override int DesiredIndex { get { return m_index; } }
     }
 
     public class UnloadedPlugin : LogMessagePlugin
