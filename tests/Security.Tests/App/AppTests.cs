@@ -101,7 +101,7 @@ namespace Security.Tests.App
                 Assert.Equal(License, Saved.Identifier);
                 Assert.True(string.IsNullOrEmpty(Saved.UpdateKey));
                 Assert.True(File.Exists(Path.Combine(env.Uploads, "PostNetworkDiscovery_postNetwork.xml")));
-                Assert.True(File.Exists(Path.Combine(env.Uploads, "PostInfo_postNetwork.xml")));
+                Assert.True(File.Exists(Path.Combine(env.Uploads, "PostInfo_postInfo.xml")));
                 Assert.Contains("/CheckLicense", env.Calls);
             }
         }

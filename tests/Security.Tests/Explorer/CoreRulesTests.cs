@@ -54,8 +54,25 @@ namespace Security.Tests.Explorer
                 Func<string, string> runInfo = hash => "<RunInfo><UpdateAgentDetail>" + PortalServer.Encrypt("{\"Hash\":\"" + hash + "\",\"DownloadUrl\":\"http://media.syrivik.example/setups/Agent.zip\"}", "KEY-42") + "</UpdateAgentDetail></RunInfo>";
                 Assert.True(Helpers.DownloadUpdates("Agent", runInfo(Utils.GetHashFromFile(agentFile)), client));
                 Assert.False(Helpers.DownloadUpdates("Agent", runInfo("00"), client));
+                string agentHash = Utils.GetHashFromFile(agentFile);
+                File.Delete(agentFile);
+                Assert.False(Helpers.DownloadUpdates("Agent", runInfo(agentHash), client));
                 Helpers.UpdateKey = "other";
-                Assert.False(Helpers.DownloadUpdates("Agent", runInfo(Utils.GetHashFromFile(agentFile)), client));
+                Assert.False(Helpers.DownloadUpdates("Agent", runInfo(agentHash), client));
+            }
+        }
+
+        [Fact]
+        public void AttachmentsKeepTheirOwnFilesAndARefusedUploadGivesFalse()
+        {
+            using (var env = new ExplorerEnv())
+            {
+                string network = Helpers.PreparePostNetworkXmlAttachment();
+                Helpers.PreparePostInfoXmlAttachment();
+                Assert.Contains("<NetworkInfo>", File.ReadAllText(network));
+
+                var client = new WebClient { Proxy = new WebProxy("127.0.0.1", env.Portal.Port) };
+                Assert.False(Utils.SendPostFileWithWebClient(network, "http://media.syrivik.example/setups/none.zip", client, out string response));
             }
         }
 

@@ -117,9 +117,8 @@ namespace eXplorer.Core
         }
 
         /// <summary>
-        /// Returns true when nothing was downloaded, because retVal starts true and only a hash
-        /// mismatch, a null object or an exception sets it false. Callers cannot tell "no download"
-        /// from "verified download".
+        /// Returns true only when the update was downloaded and its hash matches. A failed
+        /// download, a hash mismatch, a null object or an exception gives false.
         /// </summary>
         public static bool DownloadUpdates(string downloadComponent, string getRunInfoResult, System.Net.WebClient client)
         {
@@ -163,6 +162,10 @@ namespace eXplorer.Core
 
                             Logger.Log(string.Format("Matching OK! Result from portal = {0}", matchingResult));
                         }
+                    }
+                    else
+                    {
+                        retVal = false;
                     }
                 }
                 else
@@ -265,9 +268,9 @@ namespace eXplorer.Core
             string myIP = string.Empty;
             try
             {
-                // This returns the host name, not an address. PerformScan compares it with dotted
-                // addresses, so that check matches only if the two strings are equal.
-                myIP = Dns.GetHostName();
+                // The first IPv4 address of this machine, as PerformScan compares it with the
+                // dotted addresses to scan.
+                myIP = GetLocalIPs().FirstOrDefault();
             }
             catch (Exception ex)
             {
@@ -311,13 +314,14 @@ namespace eXplorer.Core
             try
             {
                 string logPath = Constants.LogPath;
-                // A GUID name avoids clashes between repeated log exports. On failure the path of
-                // a possibly nonexistent file is still returned.
+                // A GUID name avoids clashes between repeated log exports. On failure an empty
+                // path is returned.
                 logZipFile = Path.Combine(Constants.LogZipFilePath, Guid.NewGuid().ToString() + ".zip");
                 ZipFile.CreateFromDirectory(logPath, logZipFile);
             }
             catch (Exception ex)
             {
+                logZipFile = string.Empty;
                 Logger.Log("Exception in PrepareLogZipFile. Error =" + ex.ToString());
             }
             return logZipFile;
@@ -369,7 +373,7 @@ namespace eXplorer.Core
 
         public static string PreparePostInfoXmlAttachment()
         {
-            string file = Path.Combine(Constants.XmlFilePath, "postNetwork.xml");
+            string file = Path.Combine(Constants.XmlFilePath, "postInfo.xml");
 
             try
             {

@@ -217,7 +217,7 @@ namespace eXplorer.Core
             }
             catch (Exception e)
             {
-                Logger.Log(e.InnerException.Message);
+                Logger.Log((e.InnerException ?? e).Message);
                 return false;
             }
             finally
