@@ -40,9 +40,12 @@ namespace eXplorer
             {
                 Console.WriteLine(ex);
 
-                //Quits the app
-                var x = new NSObject();
-                NSApplication.SharedApplication.Terminate(x);
+                //Quits the app, which the daemon never started
+                if (args == null || args.Length == 0 || args[0].ToLower() != "daemon")
+                {
+                    var x = new NSObject();
+                    NSApplication.SharedApplication.Terminate(x);
+                }
             }
         }
 
