@@ -8,7 +8,7 @@ kill -0 "$(cat /tmp/snmpd.pid 2>/dev/null)" 2>/dev/null ||
   snmpd -C -c "$PWD/stubs/snmpd/snmpd.conf" -Lf /dev/null -p /tmp/snmpd.pid udp:127.0.0.1:161 || exit 1
 out=$(mktemp)
 runner="$(find ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48 -name xunit.console.exe | head -1)"
-xvfb-run -a mono "$runner" tests/Security.Tests/bin/Debug/net48/Security.Tests.dll -noshadow -parallel none "$@" | tee "$out"
+xvfb-run -a mono "$runner" tests/Security.Tests/bin/Debug/net48/Security.Tests.dll -noshadow -noappdomain -parallel none "$@" | tee "$out"
 code=$?
 line=$(grep -E "Total: [0-9]+" "$out" | tail -1)
 total=$(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$line"); failed=$(sed -E 's/.*Failed: ([0-9]+).*/\1/' <<<"$line")

@@ -116,11 +116,11 @@ namespace Security.Tests.App
                 Directory.CreateDirectory(Path.Combine(contents, "MonoBundle"));
                 Directory.CreateDirectory(Path.Combine(contents, "MacOS"));
                 File.WriteAllText(Path.Combine(contents, "MacOS", "eXplorer"), "#!/bin/sh\ntouch \"$(dirname \"$0\")/restarted\"\n");
-                Process.Start("cp", "-R \"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources") + "\" \"" + contents + "\"").WaitForExit();
+                Process.Start("cp", "-R \"" + Path.Combine(Path.GetDirectoryName(typeof(AppTests).Assembly.Location), "Resources") + "\" \"" + contents + "\"").WaitForExit();
                 Process.Start("chmod", "+x \"" + Path.Combine(contents, "MacOS", "eXplorer") + "\"").WaitForExit();
                 Constants.InstallationCommandPath = Path.Combine(resources, "installServiceCmd.command");
                 string state = Path.Combine(env.Root, "launchctl.loaded"), path = Environment.GetEnvironmentVariable("PATH"), cwd = Environment.CurrentDirectory;
-                Environment.SetEnvironmentVariable("PATH", Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/launchctl")) + ":" + path);
+                Environment.SetEnvironmentVariable("PATH", Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(AppTests).Assembly.Location), "../../../../../stubs/launchctl")) + ":" + path);
                 Environment.SetEnvironmentVariable("LAUNCHCTL_STATE", state);
                 Environment.SetEnvironmentVariable("LAUNCHD_DIR", Path.Combine(env.Root, "LaunchDaemons"));
                 Environment.SetEnvironmentVariable("EXPLORER_ROOT", env.Root);
