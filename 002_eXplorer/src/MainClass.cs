@@ -10,12 +10,13 @@ namespace eXplorer
     {
         static void Main(string[] args)
         {
+            bool isDaemon = args != null && args.Length != 0 && args[0].ToLower() == "daemon";
             try
             {
                 Directory.CreateDirectory(Constants.AppRootPath);
 
                 //daemon workflow
-                if (args != null && args.Length != 0 && args[0].ToLower() == "daemon")
+                if (isDaemon)
                 {
                     DoWorkFlow(true);
                     return;
@@ -41,7 +42,7 @@ namespace eXplorer
                 Console.WriteLine(ex);
 
                 //Quits the app, which the daemon never started
-                if (args == null || args.Length == 0 || args[0].ToLower() != "daemon")
+                if (!isDaemon)
                 {
                     var x = new NSObject();
                     NSApplication.SharedApplication.Terminate(x);

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Reflection;
@@ -122,7 +121,7 @@ namespace eXplorer.Core
         /// </summary>
         public static bool DownloadUpdates(string downloadComponent, string getRunInfoResult, System.Net.WebClient client)
         {
-            bool retVal = true;
+            bool retVal = false;
             string downloadedFilePath = string.Empty;
             try
             {
@@ -162,10 +161,6 @@ namespace eXplorer.Core
 
                             Logger.Log(string.Format("Matching OK! Result from portal = {0}", matchingResult));
                         }
-                    }
-                    else
-                    {
-                        retVal = false;
                     }
                 }
                 else
