@@ -1,9 +1,9 @@
 #!/bin/sh
 # Lays the built app out as the bundle that Constants names: <folder>/eXplorer.app/Contents/{Info.plist,MacOS,MonoBundle,Resources}.
-# Usage (after dotnet build 002_eXplorer/src/eXplorer.csproj): 002_eXplorer/install-app.sh [folder, default /Applications]
+# Usage (after dotnet build src/eXplorer/eXplorer.csproj): src/eXplorer/install-app.sh [folder, default /Applications]
 set -e
 HERE="$(cd "$(dirname "$0")" && pwd)"
-BUILD="$HERE/src/bin/Debug/net48"
+BUILD="$HERE/bin/Debug/net48"
 CONTENTS="${1:-/Applications}/eXplorer.app/Contents"
 mkdir -p "$CONTENTS/MacOS" "$CONTENTS/MonoBundle" "$CONTENTS/Resources"
 find "$BUILD" -maxdepth 1 -type f -exec cp {} "$CONTENTS/MonoBundle/" \;
@@ -13,5 +13,5 @@ mv "$CONTENTS/Resources/Info.plist" "$CONTENTS/Info.plist"
 printf '#!/bin/sh\ncd "$(dirname "$0")/../Resources" && exec mono ../MonoBundle/eXplorer.exe "$@"\n' > "$CONTENTS/MacOS/eXplorer"
 chmod +x "$CONTENTS/MacOS/eXplorer"
 # macOS has launchctl; here its stand-in goes on the PATH.
-command -v launchctl >/dev/null || cp "$HERE/../stubs/launchctl/launchctl" /usr/local/bin/launchctl
+command -v launchctl >/dev/null || cp "$HERE/../../stubs/launchctl/launchctl" /usr/local/bin/launchctl
 echo "Installed $CONTENTS"
