@@ -44,8 +44,7 @@ namespace eXplorer
                 //Quits the app, which the daemon never started
                 if (!isDaemon)
                 {
-                    var x = new NSObject();
-                    NSApplication.SharedApplication.Terminate(x);
+                    NSApplication.SharedApplication.Terminate(new NSObject());
                 }
             }
         }

@@ -147,12 +147,10 @@ namespace eXplorer
 
         public override void ViewDidDisappear()
         {
-            var x = new NSObject();
-
             base.ViewDidDisappear();
 
             //Quits the app
-            NSApplication.SharedApplication.Terminate(x);
+            NSApplication.SharedApplication.Terminate(new NSObject());
         }
 
         partial void CheckLicenseButtonClick(NSObject sender)
