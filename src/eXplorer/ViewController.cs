@@ -67,13 +67,11 @@ namespace eXplorer
         {
             var settings = settingsManager.ReadSettings();
 
-            Guid test = Guid.Empty;
-            if (Guid.TryParse(identifier.StringValue, out test))
+            Guid identifierGuid = Guid.Empty;
+            if (Guid.TryParse(identifier.StringValue, out identifierGuid))
             {
-                var identifierValue = identifier.StringValue;
-
                 settings.CustomerCode = customerCode.StringValue;
-                settings.Identifier = identifierValue;
+                settings.Identifier = identifier.StringValue;
                 settings.ProxyHost = proxyhost.StringValue;
                 settings.ProxyPort = proxyport.StringValue;
                 settings.ProxyUsername = proxyusername.StringValue;
