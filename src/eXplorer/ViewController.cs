@@ -229,15 +229,15 @@ namespace eXplorer
 
         partial void viewAppLogButtonClick(NSObject sender)
         {
-            string guid = String.Format("clientlog_{0:yyyy-MM-dd}", GetLocalDateTime(DateTime.Now)) + ".txt";
-            var path = Path.Combine(Constants.LogPath, guid);
+            string logFileName = String.Format("clientlog_{0:yyyy-MM-dd}", GetLocalDateTime(DateTime.Now)) + ".txt";
+            var path = Path.Combine(Constants.LogPath, logFileName);
             NSWorkspace.SharedWorkspace.OpenFile(path);
         }
 
         partial void ViewLogButtonClick(NSObject sender)
         {
-            string guid = String.Format("log_{0:yyyy-MM-dd}", GetLocalDateTime(DateTime.Now)) + ".txt";
-            var path = Path.Combine(Constants.LogPath, guid);
+            string logFileName = String.Format("log_{0:yyyy-MM-dd}", GetLocalDateTime(DateTime.Now)) + ".txt";
+            var path = Path.Combine(Constants.LogPath, logFileName);
             NSWorkspace.SharedWorkspace.OpenFile(path);
         }
     }
