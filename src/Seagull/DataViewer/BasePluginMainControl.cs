@@ -216,12 +216,12 @@ namespace Seagull.DataViewer
 
             // If our instance has a filter string previously defined, attach it
             // to our CriteriaOperator
-            CriteriaOperator strCriteria = null;
+            CriteriaOperator criteria = null;
             // An empty filter string gives null criteria, which loads the collection unfiltered.
             if (!string.IsNullOrEmpty(_filterString))
-                strCriteria = CriteriaOperator.Parse(_filterString, new object[0]);
+                criteria = CriteriaOperator.Parse(_filterString, new object[0]);
 
-            _mainDataSource = XpoCollectionUtility.CreateInstantFeedbackCollection(GetMainDataType(), strCriteria);
+            _mainDataSource = XpoCollectionUtility.CreateInstantFeedbackCollection(GetMainDataType(), criteria);
             
             if (_mainDataSource == null)
                 return false;
@@ -496,22 +496,22 @@ namespace Seagull.DataViewer
                 StringBuilder strCriteria = new StringBuilder();
 
                 // Calculate the 'time->' part of the filter string composed from the DateTime Range Slider
-                string filterEest = ViewerPluginHelper.CreateFilterString(_plugin.CurrentTimeSpan, _filterColumn);
+                string filterTime = ViewerPluginHelper.CreateFilterString(_plugin.CurrentTimeSpan, _filterColumn);
                 // Get the correct string to be appended after the time filter
                 string filterType = CreateFilterString(CurrentFilterType);
                 // With both parts present the result is "type And time". With one part present,
                 // concatenating the two strings yields just that part because the other is empty.
                 // With neither present, nothing is appended.
-                if (filterType != string.Empty && filterEest != string.Empty)
+                if (filterType != string.Empty && filterTime != string.Empty)
                 {
                     strCriteria.Append(filterType);
                     strCriteria.Append(" And ");
-                    strCriteria.Append(filterEest);
+                    strCriteria.Append(filterTime);
                     viewCriteria.Append(strCriteria.ToString());
                 }
-                else if (filterType != string.Empty || filterEest != string.Empty)
+                else if (filterType != string.Empty || filterTime != string.Empty)
                     // Filter by either time or filter type
-                    viewCriteria.Append(filterEest + filterType);
+                    viewCriteria.Append(filterTime + filterType);
             }
         }
 
