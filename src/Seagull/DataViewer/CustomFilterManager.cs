@@ -288,7 +288,7 @@ namespace Seagull.DataViewer
                         result.Append(ViewerPluginHelper.CreateFilterString(TimeSpans.LastMonth, m_timeFieldName));
 
                         break;
-                    case 4:
+                    case CustomTimeIndex:
                         // The date part comes from the date editor and the time of day from the
                         // separate time editor, so each bound needs both controls.
                         DateTime dateFrom = UiHelper.CombineDateTime(m_dateFrom.DateTime, m_timeFrom.Time);
@@ -561,7 +561,7 @@ namespace Seagull.DataViewer
             {
                 // The view text sits 5 pixels from its combo box in custom filter mode. Outside
                 // that mode, the distance read from the designer in the constructor is restored.
-                m_viewLayoutControlItem.TextToControlDistance = 5;
+                m_viewLayoutControlItem.TextToControlDistance = ViewLayoutItemControlDistanceDefault;
                 m_filterItem.Visibility = LayoutVisibility.Always;
             }
             else
