@@ -40,28 +40,25 @@ namespace Seagull.DataViewer {
         private static Units m_unitPreference;
         private static Units m_unitOfMeasure;
         public static string[] UnitDescriptions { get {
-            string defInches = (DefaultUnitPreference == Units.Inches) ?
+            string defaultUnit = (DefaultUnitPreference == Units.Inches) ?
                 BtStrings.IDS_INCHES : BtStrings.IDS_CENTIMETERS;
-            string[] temp = { String.Format(BtStrings.IDS_WINDOWS_DEFAULT, defInches),
+            return new string[] { String.Format(BtStrings.IDS_WINDOWS_DEFAULT, defaultUnit),
                               BtStrings.IDS_INCHES, BtStrings.IDS_CENTIMETERS,
                               BtStrings.IDS_MILLIMETERS };
-            return temp;
         } }
 
         public enum DecimalSeparators { SystemDefault, Period, Comma };
         private static DecimalSeparators m_decimalPreference;
         private static string m_decimalSeparator;
         public static string[] DecimalDescriptions { get {
-            string[] temp = {
+            return new string[] {
                  String.Format(BtStrings.IDS_WINDOWS_DEFAULT, DefaultDecimalPreference),
                 BtStrings.IDS_DECIMAL_PERIOD, BtStrings.IDS_DECIMAL_COMMA };
-            return temp;
         } }
 
         public enum LabelImageSources { Database, Generated, Auto };
         public static string[] LabelImageSourceDescriptions { get {
-            string[] temp = { BtStrings.IDS_DATABASE, BtStrings.IDS_GENERATED, BtStrings.IDS_AUTO };
-            return temp;
+            return new string[] { BtStrings.IDS_DATABASE, BtStrings.IDS_GENERATED, BtStrings.IDS_AUTO };
         } }
 
         private static CultureInfo m_currentCulture;
@@ -165,9 +162,9 @@ namespace Seagull.DataViewer {
                 // Auto is used when the stored name matches no member. The match is
                 // case-sensitive.
                 m_labelImageSource = LabelImageSources.Auto;
-                string temp = myKey.GetValue("LabelImageSource").ToString();
+                string storedName = myKey.GetValue("LabelImageSource").ToString();
                 foreach (LabelImageSources lis in Enum.GetValues(typeof(LabelImageSources))) {
-                    if (temp == lis.ToString()) {
+                    if (storedName == lis.ToString()) {
                         m_labelImageSource = lis;
                         break;
                     }
@@ -175,18 +172,18 @@ namespace Seagull.DataViewer {
 
                 // This is set through the property so that SystemDefault is resolved to a concrete
                 // unit. An unmatched name leaves the previous preference.
-                temp = myKey.GetValue("UnitOfMeasure").ToString();
+                storedName = myKey.GetValue("UnitOfMeasure").ToString();
                 foreach (Units u in Enum.GetValues(typeof(Units))) {
-                    if (temp == u.ToString()) {
+                    if (storedName == u.ToString()) {
                         UnitPreference = u;
                         break;
                     }
                 }
                 // Culture is loaded first, so a SystemDefault separator is taken from the restored
                 // culture.
-                temp = myKey.GetValue("DecimalSeparator").ToString();
+                storedName = myKey.GetValue("DecimalSeparator").ToString();
                 foreach (DecimalSeparators s in Enum.GetValues(typeof(DecimalSeparators))) {
-                    if (temp == s.ToString()) {
+                    if (storedName == s.ToString()) {
                         DecimalPreference = s;
                         break;
                     }
