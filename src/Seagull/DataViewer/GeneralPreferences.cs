@@ -216,15 +216,15 @@ namespace Seagull.DataViewer {
 
                 switch (UnitOfMeasure) {
                     case Units.Inches:
-                        double inches = (double)rawMeasurement * 0.001;
+                        double inches = rawMeasurement * 0.001;
                         unit = inches.ToString("F3", myFormat) + " " + BtStrings.IDS_INCHES_ABBR;
                         break;
                     case Units.Centimeters:
-                        double centimeters = (double)rawMeasurement * 0.00254;
+                        double centimeters = rawMeasurement * 0.00254;
                         unit = centimeters.ToString("F2", myFormat) + " " + BtStrings.IDS_CENTIMETERS_ABBR;
                         break;
                     case Units.Millimeters:
-                        double millimeters = (double)rawMeasurement * 0.0254;
+                        double millimeters = rawMeasurement * 0.0254;
                         unit = millimeters.ToString("F1", myFormat) + " " + BtStrings.IDS_MILLIMETERS_ABBR;
                         break;
                     default:
