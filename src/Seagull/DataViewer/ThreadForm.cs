@@ -94,8 +94,7 @@ namespace Seagull.DataViewer
         {
             try
             {
-                DelegateUpdate d = new DelegateUpdate(UpdateProgress);
-                Invoke(d);
+                Invoke(new DelegateUpdate(UpdateProgress));
             }
             catch
             {

@@ -86,8 +86,7 @@ namespace Seagull.DataViewer {
                     }
                 }
             } catch (Exception e) {
-                string errString = "Error while trying to reorder plugins: " + e.Message;
-                Trace.TraceError(errString);
+                Trace.TraceError("Error while trying to reorder plugins: " + e.Message);
             }
         }
 
