@@ -24,11 +24,11 @@ namespace Seagull.DataViewer
             {
                 // The caption reads as the plugin name and the current filter name joined by " -
                 // ".
-                string s = plugin.Name + " - " + plugin.CurrentFilterName;
+                string caption = plugin.Name + " - " + plugin.CurrentFilterName;
                 // "The caption of the LinkStaticItem cannot be altered after it is created"
-                if (item.Caption != s)
+                if (item.Caption != caption)
                 {
-                    item.Caption = s;
+                    item.Caption = caption;
                 }
             }
             catch
