@@ -473,7 +473,7 @@ namespace Seagull.DataViewer.DevExpressUtil
                     if (m_currentEdit != null)
                     {
                         m_currentEdit.ForeColor = Color.Gray;
-                        m_currentEdit.EditValue = (object)IdleText;
+                        m_currentEdit.EditValue = IdleText;
                     }
                     m_lastSearchText = "";
                     Appearance.ForeColor = Color.Gray;
@@ -481,7 +481,7 @@ namespace Seagull.DataViewer.DevExpressUtil
                     Button.Enabled = false;
                     Button.ImageIndex = m_searchImageIndex;
 
-                    Parent.EditValue = (object)IdleText;
+                    Parent.EditValue = IdleText;
                 }
                 // switching to editing mode leaves the control editable and enables the button
                 else if (newState == SearchState.EditingSearch || newState == SearchState.EditingNoSearch)
