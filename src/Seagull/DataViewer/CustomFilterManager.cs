@@ -272,8 +272,8 @@ namespace Seagull.DataViewer
                     return string.Empty;
                 }
 
-                // Index 0 and any index above 4 match no case and leave the expression empty.
-                // Indices 1 to 3 are fixed preset spans, and 4 must stay equal to CustomTimeIndex.
+                // Index 0 and any index above CustomTimeIndex match no case and leave the expression
+                // empty. Indices 1 to 3 are fixed preset spans.
                 switch (m_timeSpan.SelectedIndex)
                 {
                     case 1:
