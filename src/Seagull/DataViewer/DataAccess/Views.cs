@@ -199,16 +199,16 @@ namespace Seagull.DataViewer.DataAccess
     public class DbSearchLabels
     {
         #region Member Variables
-        DelegateLabelSearch d, f;
+        DelegateLabelSearch m_applySearch, m_failedSearch;
         public event DelegateLabelSearch ApplySearch
         {
-            add { d = (DelegateLabelSearch)Delegate.Combine(d, value); }
-            remove { d = (DelegateLabelSearch)Delegate.Remove(d, value); }
+            add { m_applySearch = (DelegateLabelSearch)Delegate.Combine(m_applySearch, value); }
+            remove { m_applySearch = (DelegateLabelSearch)Delegate.Remove(m_applySearch, value); }
         }
         public event DelegateLabelSearch FailedSearch
         {
-            add { f = (DelegateLabelSearch)Delegate.Combine(f, value); }
-            remove { f = (DelegateLabelSearch)Delegate.Remove(f, value); }
+            add { m_failedSearch = (DelegateLabelSearch)Delegate.Combine(m_failedSearch, value); }
+            remove { m_failedSearch = (DelegateLabelSearch)Delegate.Remove(m_failedSearch, value); }
         }
         #endregion
         const int MaxSqlClauses = 2000;
@@ -413,9 +413,9 @@ namespace Seagull.DataViewer.DataAccess
                                     m_table = null;
                                     return;
                                 }
-                                if (d != null)
+                                if (m_applySearch != null)
                                 {
-                                    d(this);
+                                    m_applySearch(this);
                                 }
                             }
                             catch { }
@@ -438,9 +438,9 @@ namespace Seagull.DataViewer.DataAccess
                     // Exceptions thrown by handlers are swallowed in both the success and failure
                     // paths.
                     if (m_abortSearch) return;
-                    if (f != null)
+                    if (m_failedSearch != null)
                     {
-                        f(this);
+                        m_failedSearch(this);
                     }
                 }
                 catch { }
