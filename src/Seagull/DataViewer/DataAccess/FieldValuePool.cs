@@ -56,15 +56,15 @@ namespace Seagull.DataViewer.DataAccess
                 {
                     foreach (WeakReference r in objlist)
                     {
-                        Object o = r.Target;
-                        if (o != null)
+                        Object target = r.Target;
+                        if (target != null)
                         {
-                            T x = (T)o;
+                            T pooledValue = (T)target;
                             // Only entries still alive are compared, and the first equal one is
                             // returned so that equal values share a single instance.
-                            if (x.Equals(value))
+                            if (pooledValue.Equals(value))
                             {
-                                return x;
+                                return pooledValue;
                             }
                         }
                     }
@@ -119,9 +119,9 @@ namespace Seagull.DataViewer.DataAccess
                 }
                 // Empty buckets are removed after the loop, because a Dictionary cannot be changed
                 // while it is being enumerated.
-                foreach (Int32 i in removeHashCodeList)
+                foreach (Int32 hashCode in removeHashCodeList)
                 {
-                    _pool.Remove(i);
+                    _pool.Remove(hashCode);
                 }
             }
         }
