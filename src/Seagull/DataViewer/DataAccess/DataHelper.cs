@@ -232,8 +232,8 @@ namespace Seagull.DataViewer.DataAccess {
             } catch (Exception exc) {
                 // The error is reported on a thread-pool thread, so a failed query never blocks
                 // the caller.
-                DelegateException w = new DelegateException(this.HandleException);
-                w.BeginInvoke(exc, null, null);
+                DelegateException handler = new DelegateException(this.HandleException);
+                handler.BeginInvoke(exc, null, null);
                 // A failed query yields an empty result set instead of an exception.
                 return new SelectedData();
             }
