@@ -133,14 +133,12 @@ namespace Seagull.DataViewer.DataAccess
             m_descriptions.Add(Cancelled, "IDS_CANCELLED_DESC");
             m_descriptions.Add(Restarting, "IDS_RESTARTED_DESC");
         }
-        private static string GetDescriptionResourceName(string fallbackValue)
+        private static string GetLocalizedDescription(string fallbackValue)
         {
             try
             {
                 if (m_descriptions.ContainsKey(fallbackValue))
                 {
-                    // The value returned is the localized description text, not the resource name
-                    // the method's name suggests.
                     return BtStrings.ResourceManager.GetString(m_descriptions[fallbackValue]);
                 }
 
@@ -157,7 +155,7 @@ namespace Seagull.DataViewer.DataAccess
         [NonPersistent]
         public string Description
         {
-            get { return GetDescriptionResourceName(this.FallbackResourceValue); }
+            get { return GetLocalizedDescription(this.FallbackResourceValue); }
         }
 
         public string ResourceName
