@@ -9,15 +9,14 @@ using DevExpress.Xpo;
 namespace Seagull.DataViewer.DataAccess
 {	
 	/// <summary>
-	/// Maps JobNameView. The key property is backed by a field with a different name; the mapping
-	/// goes by the property name.
+	/// Maps JobNameView.
 	/// </summary>
 	[PersistentAttribute("JobNameView")]
 	public class JobName : XPLiteObject
 	{
 		#region Members
 
-		private int fDisplayValue;
+		private int fPrintJobNameID;
 		private string fName;
 
 		#endregion
@@ -25,8 +24,8 @@ namespace Seagull.DataViewer.DataAccess
 		[Key(true)]
 		public int PrintJobNameID
 		{
-			get { return fDisplayValue; }
-			set { fDisplayValue = value; }
+			get { return fPrintJobNameID; }
+			set { fPrintJobNameID = value; }
 		}
 
 		public string Name
