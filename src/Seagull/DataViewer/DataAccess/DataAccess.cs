@@ -330,7 +330,7 @@ namespace Seagull.DataViewer.DataAccess
                             // When the job state falls back to "Unknown", the printer status alone
                             // is the best description, so it is shown without the printer-status
                             // caption.
-                            if (jobState == null || jobState.FallbackResourceValue == "Unknown")
+                            if (jobState == null || jobState.FallbackResourceValue == JobState.Unknown)
                             {
                                 return printerStatus.Status;
                             }
@@ -346,7 +346,7 @@ namespace Seagull.DataViewer.DataAccess
                         {
                             // With no usable printer status either, an "Error" fallback points the
                             // user to the print messages instead of showing a bare unknown.
-                            if (jobState.FallbackResourceValue == "Error")
+                            if (jobState.FallbackResourceValue == JobState.Error)
                             {
                                 return Seagull.BtSystem.BtStringResources.BtStrings.IDS_BARTENDER_ERROR + ": " + Seagull.BtSystem.BtStringResources.BtStrings.IDS_SEE_PRINT_MESSAGES;
                             }

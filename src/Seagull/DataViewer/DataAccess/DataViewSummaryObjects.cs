@@ -43,7 +43,7 @@ namespace Seagull.DataViewer.DataAccess
                         {
                             // Compares the untranslated fallback value, so this branch works the
                             // same in every UI culture.
-                            if (currentState.FallbackResourceValue == "Unknown")
+                            if (currentState.FallbackResourceValue == JobState.Unknown)
                             {
                                 // With an unknown state the raw printer status is the whole
                                 // description. Any other state gets a localized "printer status: "
@@ -55,7 +55,7 @@ namespace Seagull.DataViewer.DataAccess
                                 return BtStrings.IDS_PRINTERSTATUS + ": " + lastStatus.Status;
                             }
                         }
-                        if (currentState.FallbackResourceValue == "Error")
+                        if (currentState.FallbackResourceValue == JobState.Error)
                         {
                             PrintMessage lastMessage = PrintMessage.GetLastPrintMessage(PrintJobID);
                             if (lastMessage != null && !string.IsNullOrEmpty(lastMessage.Text))
