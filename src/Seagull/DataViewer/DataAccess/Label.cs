@@ -120,7 +120,7 @@ namespace Seagull.DataViewer.DataAccess
                         idParameter.ParameterName = "@PrintedLabelID";
                         idParameter.Value = printedLabelId;
                         sqlCommand.Parameters.Add(idParameter);
-                        sqlCommand.CommandTimeout = 30;
+                        sqlCommand.CommandTimeout = DbRecordCounter.StandardTimeout;
 
                         using (IDataReader dataReader = sqlCommand.ExecuteReader())
                         {
