@@ -436,8 +436,7 @@ namespace Seagull.DataViewer.DataAccess
         {
             // Uses the caller's session, so the returned object belongs to that session and is
             // null when the key is absent.
-            MaestroJobDetails details = session.GetObjectByKey<MaestroJobDetails>(maestroJobID);
-            return details;
+            return session.GetObjectByKey<MaestroJobDetails>(maestroJobID);
         }
 
         /// <summary>

@@ -201,8 +201,7 @@ namespace Seagull.DataViewer.DataAccess {
             // assembly, because the public overloads call it.
             dictionary.GetDataStoreSchema(System.Reflection.Assembly.GetCallingAssembly());
             SMsSqlConnectionProvider sDataStore = new SMsSqlConnectionProvider(connection);
-            SimpleDataLayer dataLayer = new SimpleDataLayer(dictionary, sDataStore);
-            return dataLayer;
+            return new SimpleDataLayer(dictionary, sDataStore);
         }
     }
 

@@ -86,8 +86,7 @@ namespace Seagull.DataViewer.DataAccess
                     {
                         // ChangeType accepts any IConvertible scalar, such as a long from
                         // COUNT_BIG. A value above Int32.MaxValue throws OverflowException here.
-                        object conv = Convert.ChangeType(val, typeof(int));
-                        return (int)conv;
+                        return (int)Convert.ChangeType(val, typeof(int));
                     }
                 }
             }
