@@ -636,10 +636,10 @@ namespace Seagull.DataViewer.DataAccess
                             // The return value of Read is not checked. When no row matches,
                             // GetValue throws and the catch returns null.
                             rdr.Read();
-                            string strGet = (string)rdr.GetValue(0);
+                            string storedString = (string)rdr.GetValue(0);
                             // An exact, case-sensitive comparison. A row that matched only under
                             // the database collation is treated as not found.
-                            if (strGet != nonLocalized)
+                            if (storedString != nonLocalized)
                                 return null;
 
                             string key = rdr.GetValue(1) as string;
