@@ -16,8 +16,8 @@ namespace Seagull.DataViewer.DataAccess
         TooManyResults = 3,
     }
 
-    public delegate void DelegateLabel(Label l);
-    public delegate void DelegateLabelBack(LabelBack l);
+    public delegate void DelegateLabel(Label label);
+    public delegate void DelegateLabelBack(LabelBack labelBack);
     public delegate void DelegateLabelSearch(DbSearchLabels searcher);
 
     /////////////////////////////////////////////////////////////
