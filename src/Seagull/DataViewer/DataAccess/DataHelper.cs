@@ -201,8 +201,7 @@ namespace Seagull.DataViewer.DataAccess {
             // assembly, because the public overloads call it.
             dictionary.GetDataStoreSchema(System.Reflection.Assembly.GetCallingAssembly());
             SMsSqlConnectionProvider sDataStore = new SMsSqlConnectionProvider(connection);
-            SimpleDataLayer dataLayer = new SimpleDataLayer(dictionary, sDataStore);
-            return dataLayer;
+            return new SimpleDataLayer(dictionary, sDataStore);
         }
     }
 
@@ -232,8 +231,8 @@ namespace Seagull.DataViewer.DataAccess {
             } catch (Exception exc) {
                 // The error is reported on a thread-pool thread, so a failed query never blocks
                 // the caller.
-                DelegateException w = new DelegateException(this.HandleException);
-                w.BeginInvoke(exc, null, null);
+                DelegateException handler = new DelegateException(this.HandleException);
+                handler.BeginInvoke(exc, null, null);
                 // A failed query yields an empty result set instead of an exception.
                 return new SelectedData();
             }

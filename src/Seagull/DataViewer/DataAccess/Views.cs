@@ -86,8 +86,7 @@ namespace Seagull.DataViewer.DataAccess
                     {
                         // ChangeType accepts any IConvertible scalar, such as a long from
                         // COUNT_BIG. A value above Int32.MaxValue throws OverflowException here.
-                        object conv = Convert.ChangeType(val, typeof(int));
-                        return (int)conv;
+                        return (int)Convert.ChangeType(val, typeof(int));
                     }
                 }
             }
@@ -199,16 +198,16 @@ namespace Seagull.DataViewer.DataAccess
     public class DbSearchLabels
     {
         #region Member Variables
-        DelegateLabelSearch d, f;
+        DelegateLabelSearch m_applySearch, m_failedSearch;
         public event DelegateLabelSearch ApplySearch
         {
-            add { d = (DelegateLabelSearch)Delegate.Combine(d, value); }
-            remove { d = (DelegateLabelSearch)Delegate.Remove(d, value); }
+            add { m_applySearch = (DelegateLabelSearch)Delegate.Combine(m_applySearch, value); }
+            remove { m_applySearch = (DelegateLabelSearch)Delegate.Remove(m_applySearch, value); }
         }
         public event DelegateLabelSearch FailedSearch
         {
-            add { f = (DelegateLabelSearch)Delegate.Combine(f, value); }
-            remove { f = (DelegateLabelSearch)Delegate.Remove(f, value); }
+            add { m_failedSearch = (DelegateLabelSearch)Delegate.Combine(m_failedSearch, value); }
+            remove { m_failedSearch = (DelegateLabelSearch)Delegate.Remove(m_failedSearch, value); }
         }
         #endregion
         const int MaxSqlClauses = 2000;
@@ -413,9 +412,9 @@ namespace Seagull.DataViewer.DataAccess
                                     m_table = null;
                                     return;
                                 }
-                                if (d != null)
+                                if (m_applySearch != null)
                                 {
-                                    d(this);
+                                    m_applySearch(this);
                                 }
                             }
                             catch { }
@@ -438,9 +437,9 @@ namespace Seagull.DataViewer.DataAccess
                     // Exceptions thrown by handlers are swallowed in both the success and failure
                     // paths.
                     if (m_abortSearch) return;
-                    if (f != null)
+                    if (m_failedSearch != null)
                     {
-                        f(this);
+                        m_failedSearch(this);
                     }
                 }
                 catch { }
@@ -637,10 +636,10 @@ namespace Seagull.DataViewer.DataAccess
                             // The return value of Read is not checked. When no row matches,
                             // GetValue throws and the catch returns null.
                             rdr.Read();
-                            string strGet = (string)rdr.GetValue(0);
+                            string storedString = (string)rdr.GetValue(0);
                             // An exact, case-sensitive comparison. A row that matched only under
                             // the database collation is treated as not found.
-                            if (strGet != nonLocalized)
+                            if (storedString != nonLocalized)
                                 return null;
 
                             string key = rdr.GetValue(1) as string;
