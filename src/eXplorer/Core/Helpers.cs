@@ -199,7 +199,7 @@ namespace eXplorer.Core
                 xmlDoc.XmlResolver = null;
                 xmlDoc.LoadXml(getRunInfoResult);
 
-                XmlNodeList xmlNodeList = xmlDoc.GetElementsByTagName("CommandLine");
+                XmlNodeList xmlNodeList = xmlDoc.GetElementsByTagName(Constants.GetRunInfoCommandLine);
 
                 // If the document has no CommandLine element, Item(0) is null and the InnerText
                 // access throws. The catch then leaves Community unchanged.
@@ -234,7 +234,7 @@ namespace eXplorer.Core
                 xmlDoc.XmlResolver = null;
                 xmlDoc.LoadXml(getRunInfoResult);
 
-                XmlNodeList xmlNodeList = xmlDoc.GetElementsByTagName("CommandLine");
+                XmlNodeList xmlNodeList = xmlDoc.GetElementsByTagName(Constants.GetRunInfoCommandLine);
 
                 string commandLine = xmlNodeList != null ? xmlNodeList.Item(0).InnerText : string.Empty;
 

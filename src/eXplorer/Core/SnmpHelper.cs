@@ -206,7 +206,7 @@ namespace eXplorer.Core
         {
             var retVal = new List<string>();
 
-            var printerMibRoot = new ObjectIdentifier(".1.3.6.1.2.1.43");
+            var printerMibRoot = new ObjectIdentifier(Constants.OID_SCAN);
 
             var listOfIPsToScan = Helpers.ListOfIPsToScan;
             var thisClientIP = Helpers.GetLocalIPAddress();
@@ -265,7 +265,7 @@ namespace eXplorer.Core
             v.Add(new Variable(seed.Id));
 
             var v1 = new List<Variable>();
-            v1.Add(new Variable(new ObjectIdentifier(".1.3.6.1.2.1.43.11.1.1.6.1.1")));
+            v1.Add(new Variable(new ObjectIdentifier(Constants.OID_SCAN_ALTERNATIVE)));
 
             var community = new OctetString(Helpers.Community);
             int m_Timeout = Helpers.ScanTimeout;
