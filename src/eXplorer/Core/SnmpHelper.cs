@@ -222,17 +222,17 @@ namespace eXplorer.Core
                 {
                     IPEndPoint endPoint = new IPEndPoint(IPAddress.Parse(ipToScan), 161);
 
-                    Variable response;
-                    Variable output = response = new Variable(printerMibRoot);
+                    Variable seed;
+                    Variable output = seed = new Variable(printerMibRoot);
                     // The trailing dot makes the check match only OIDs strictly under the printer
                     // MIB. For example "1.3.6.1.2.1.430" is rejected.
-                    string upperBound = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}.", printerMibRoot);
+                    string subtreePrefix = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}.", printerMibRoot);
 
                     if (ipToScan != thisClientIP)
                     {
                         // A device counts as a printer only if its next OID after the printer MIB
                         // root still lies inside that subtree.
-                        if (IsSNMPDevice(endPoint, response, out output) && output.Id.ToString().StartsWith(upperBound, StringComparison.Ordinal))
+                        if (IsSNMPDevice(endPoint, seed, out output) && output.Id.ToString().StartsWith(subtreePrefix, StringComparison.Ordinal))
                         {
                             retVal.Add(ipToScan);
                         }
@@ -259,16 +259,16 @@ namespace eXplorer.Core
                 throw new ArgumentNullException("seed");
             }
 
-            var v = new List<Variable>();
+            var variables = new List<Variable>();
             // The first request asks for whatever follows the seed. If that gets no answer, a
             // second request targets a fixed OID under the printer MIB as a fallback.
-            v.Add(new Variable(seed.Id));
+            variables.Add(new Variable(seed.Id));
 
-            var v1 = new List<Variable>();
-            v1.Add(new Variable(new ObjectIdentifier(Constants.OID_SCAN_ALTERNATIVE)));
+            var fallbackVariables = new List<Variable>();
+            fallbackVariables.Add(new Variable(new ObjectIdentifier(Constants.OID_SCAN_ALTERNATIVE)));
 
             var community = new OctetString(Helpers.Community);
-            int m_Timeout = Helpers.ScanTimeout;
+            int timeout = Helpers.ScanTimeout;
 
             try
             {
@@ -278,20 +278,20 @@ namespace eXplorer.Core
                 {
                     // With non-repeaters 0 and max-repetitions set to Retry, the bulk request may
                     // return up to that many variables. Only the first is used.
-                    response = new GetBulkRequestMessage(RequestCounter.NextId, VersionCode.V2, community, 0, Helpers.Retry, v).GetResponse(m_Timeout, endpoint);
+                    response = new GetBulkRequestMessage(RequestCounter.NextId, VersionCode.V2, community, 0, Helpers.Retry, variables).GetResponse(timeout, endpoint);
 
                     if (response == null)
                     {
-                        response = new GetBulkRequestMessage(RequestCounter.NextId, VersionCode.V2, community, 0, Helpers.Retry, v1).GetResponse(m_Timeout, endpoint);
+                        response = new GetBulkRequestMessage(RequestCounter.NextId, VersionCode.V2, community, 0, Helpers.Retry, fallbackVariables).GetResponse(timeout, endpoint);
                     }
                 }
                 else
                 {
-                    response = new GetNextRequestMessage(RequestCounter.NextId, VersionCode.V1, community, v).GetResponse(m_Timeout, endpoint);
+                    response = new GetNextRequestMessage(RequestCounter.NextId, VersionCode.V1, community, variables).GetResponse(timeout, endpoint);
 
                     if (response == null)
                     {
-                        response = new GetNextRequestMessage(RequestCounter.NextId, VersionCode.V1, community, v1).GetResponse(m_Timeout, endpoint);
+                        response = new GetNextRequestMessage(RequestCounter.NextId, VersionCode.V1, community, fallbackVariables).GetResponse(timeout, endpoint);
                     }
                 }
 
