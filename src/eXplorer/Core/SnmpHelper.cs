@@ -90,7 +90,7 @@ namespace eXplorer.Core
                 var epson = Get(receiver, "1.3.6.1.4.1.1248.1.1.3.1.1.1.0");
                 var canon = Get(receiver, "1.3.6.1.4.1.1602.1.1.1.1.0");
 
-                List<SnmpSharpNet.Vb> results1 = null;
+                List<SnmpSharpNet.Vb> results = null;
 
                 try
                 {
@@ -100,91 +100,91 @@ namespace eXplorer.Core
 
                         // Every vendor branch walks the same five standard subtrees first, then
                         // its own vendor subtrees.
-                        results1 = Walk(receiver, "1.3.6.1.2.1.1");
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.11.2.3.9.4.2.1"));
+                        results = Walk(receiver, "1.3.6.1.2.1.1");
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.11.2.3.9.4.2.1"));
                     }
                     else if (konica != null)
                     {
                         Logger.Log("KONICA printer detected");
 
-                        results1 = Walk(receiver, "1.3.6.1.2.1.1");
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.18334.1.1.1.5"));
+                        results = Walk(receiver, "1.3.6.1.2.1.1");
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.18334.1.1.1.5"));
                     }
                     else if (lexmark != null)
                     {
                         Logger.Log("LEXMARK printer detected");
 
-                        results1 = Walk(receiver, "1.3.6.1.2.1.1");
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.641.2.1.2"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.641.6.4.2"));
+                        results = Walk(receiver, "1.3.6.1.2.1.1");
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.641.2.1.2"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.641.6.4.2"));
                     }
                     else if (okidata != null)
                     {
                         Logger.Log("OKI printer detected");
 
-                        results1 = Walk(receiver, "1.3.6.1.2.1.1");
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.2001.1.1.1.1.11"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.2001.1.1.1.1.100"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.1129.2.3.50.1"));
+                        results = Walk(receiver, "1.3.6.1.2.1.1");
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.2001.1.1.1.1.11"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.2001.1.1.1.1.100"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.1129.2.3.50.1"));
                     }
                     else if (brother != null)
                     {
                         Logger.Log("BROTHER printer detected");
 
-                        results1 = Walk(receiver, "1.3.6.1.2.1.1");
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.2435.2.3.9.4.2.1.5.5"));
+                        results = Walk(receiver, "1.3.6.1.2.1.1");
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.2435.2.3.9.4.2.1.5.5"));
                     }
                     else if (epson != null)
                     {
                         Logger.Log("EPSON printer detected");
 
-                        results1 = Walk(receiver, "1.3.6.1.2.1.1");
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.1248.1.1.3"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.1248.1.2.2"));
+                        results = Walk(receiver, "1.3.6.1.2.1.1");
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.1248.1.1.3"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.1248.1.2.2"));
                     }
                     else if (canon != null)
                     {
                         Logger.Log("CANON printer detected");
-                        results1 = Walk(receiver, "1.3.6.1.2.1.1");
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.1.1"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.2.1"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.11.1.3.1.4"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.11.1.4.1.4"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.11.2.1.1"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.11.2.2.1.4"));
+                        results = Walk(receiver, "1.3.6.1.2.1.1");
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.1.1"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.2.1"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.11.1.3.1.4"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.11.1.4.1.4"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.11.2.1.1"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.11.2.2.1.4"));
                     }
                     else
                     {
                         // No probe answered, so the whole tree is walked as a fallback.
-                        results1 = Walk(receiver, "1.3.6");
+                        results = Walk(receiver, "1.3.6");
                     }
                 }
                 catch (Exception ex)
@@ -192,9 +192,9 @@ namespace eXplorer.Core
                     Logger.Log("Exception in SnmpSharpNet walk: " + ex.Message);
                 }
 
-                // results1 stays null if the first Walk throws. The formatter receives null in
+                // results stays null if the first Walk throws. The formatter receives null in
                 // that case.
-                return Utils.FormatSnmpSharpNetWalk(results1);
+                return Utils.FormatSnmpSharpNetWalk(results);
             }
         }
 
