@@ -155,7 +155,6 @@ namespace eXplorer.Core
         public static DateTime GetLocalDateTime(DateTime targetDateTime)
         {
             int offsetHours;
-            DateTime localPCDate = targetDateTime;
 
             offsetHours = TimeZoneInfo.Local.BaseUtcOffset.Hours;
             if (offsetHours > 1)
@@ -170,7 +169,7 @@ namespace eXplorer.Core
             }
             else
             {
-                return localPCDate;
+                return targetDateTime;
             }
         }
 
