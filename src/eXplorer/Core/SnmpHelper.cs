@@ -90,7 +90,7 @@ namespace eXplorer.Core
                 var epson = Get(receiver, "1.3.6.1.4.1.1248.1.1.3.1.1.1.0");
                 var canon = Get(receiver, "1.3.6.1.4.1.1602.1.1.1.1.0");
 
-                List<SnmpSharpNet.Vb> results1 = null;
+                List<SnmpSharpNet.Vb> results = null;
 
                 try
                 {
@@ -100,91 +100,91 @@ namespace eXplorer.Core
 
                         // Every vendor branch walks the same five standard subtrees first, then
                         // its own vendor subtrees.
-                        results1 = Walk(receiver, "1.3.6.1.2.1.1");
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.11.2.3.9.4.2.1"));
+                        results = Walk(receiver, "1.3.6.1.2.1.1");
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.11.2.3.9.4.2.1"));
                     }
                     else if (konica != null)
                     {
                         Logger.Log("KONICA printer detected");
 
-                        results1 = Walk(receiver, "1.3.6.1.2.1.1");
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.18334.1.1.1.5"));
+                        results = Walk(receiver, "1.3.6.1.2.1.1");
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.18334.1.1.1.5"));
                     }
                     else if (lexmark != null)
                     {
                         Logger.Log("LEXMARK printer detected");
 
-                        results1 = Walk(receiver, "1.3.6.1.2.1.1");
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.641.2.1.2"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.641.6.4.2"));
+                        results = Walk(receiver, "1.3.6.1.2.1.1");
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.641.2.1.2"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.641.6.4.2"));
                     }
                     else if (okidata != null)
                     {
                         Logger.Log("OKI printer detected");
 
-                        results1 = Walk(receiver, "1.3.6.1.2.1.1");
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.2001.1.1.1.1.11"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.2001.1.1.1.1.100"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.1129.2.3.50.1"));
+                        results = Walk(receiver, "1.3.6.1.2.1.1");
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.2001.1.1.1.1.11"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.2001.1.1.1.1.100"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.1129.2.3.50.1"));
                     }
                     else if (brother != null)
                     {
                         Logger.Log("BROTHER printer detected");
 
-                        results1 = Walk(receiver, "1.3.6.1.2.1.1");
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.2435.2.3.9.4.2.1.5.5"));
+                        results = Walk(receiver, "1.3.6.1.2.1.1");
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.2435.2.3.9.4.2.1.5.5"));
                     }
                     else if (epson != null)
                     {
                         Logger.Log("EPSON printer detected");
 
-                        results1 = Walk(receiver, "1.3.6.1.2.1.1");
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.1248.1.1.3"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.1248.1.2.2"));
+                        results = Walk(receiver, "1.3.6.1.2.1.1");
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.1248.1.1.3"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.1248.1.2.2"));
                     }
                     else if (canon != null)
                     {
                         Logger.Log("CANON printer detected");
-                        results1 = Walk(receiver, "1.3.6.1.2.1.1");
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.1.1"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.2.1"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.11.1.3.1.4"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.11.1.4.1.4"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.11.2.1.1"));
-                        results1.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.11.2.2.1.4"));
+                        results = Walk(receiver, "1.3.6.1.2.1.1");
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.2"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.4"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.25"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.2.1.43"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.1.1"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.2.1"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.11.1.3.1.4"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.11.1.4.1.4"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.11.2.1.1"));
+                        results.AddRange(Walk(receiver, "1.3.6.1.4.1.1602.1.11.2.2.1.4"));
                     }
                     else
                     {
                         // No probe answered, so the whole tree is walked as a fallback.
-                        results1 = Walk(receiver, "1.3.6");
+                        results = Walk(receiver, "1.3.6");
                     }
                 }
                 catch (Exception ex)
@@ -192,9 +192,9 @@ namespace eXplorer.Core
                     Logger.Log("Exception in SnmpSharpNet walk: " + ex.Message);
                 }
 
-                // results1 stays null if the first Walk throws. The formatter receives null in
+                // results stays null if the first Walk throws. The formatter receives null in
                 // that case.
-                return Utils.FormatSnmpSharpNetWalk(results1);
+                return Utils.FormatSnmpSharpNetWalk(results);
             }
         }
 
@@ -206,7 +206,7 @@ namespace eXplorer.Core
         {
             var retVal = new List<string>();
 
-            var printerMibRoot = new ObjectIdentifier(".1.3.6.1.2.1.43");
+            var printerMibRoot = new ObjectIdentifier(Constants.OID_SCAN);
 
             var listOfIPsToScan = Helpers.ListOfIPsToScan;
             var thisClientIP = Helpers.GetLocalIPAddress();
@@ -222,17 +222,17 @@ namespace eXplorer.Core
                 {
                     IPEndPoint endPoint = new IPEndPoint(IPAddress.Parse(ipToScan), 161);
 
-                    Variable response;
-                    Variable output = response = new Variable(printerMibRoot);
+                    Variable seed;
+                    Variable output = seed = new Variable(printerMibRoot);
                     // The trailing dot makes the check match only OIDs strictly under the printer
                     // MIB. For example "1.3.6.1.2.1.430" is rejected.
-                    string upperBound = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}.", printerMibRoot);
+                    string subtreePrefix = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}.", printerMibRoot);
 
                     if (ipToScan != thisClientIP)
                     {
                         // A device counts as a printer only if its next OID after the printer MIB
                         // root still lies inside that subtree.
-                        if (IsSNMPDevice(endPoint, response, out output) && output.Id.ToString().StartsWith(upperBound, StringComparison.Ordinal))
+                        if (IsSNMPDevice(endPoint, seed, out output) && output.Id.ToString().StartsWith(subtreePrefix, StringComparison.Ordinal))
                         {
                             retVal.Add(ipToScan);
                         }
@@ -259,16 +259,16 @@ namespace eXplorer.Core
                 throw new ArgumentNullException("seed");
             }
 
-            var v = new List<Variable>();
+            var variables = new List<Variable>();
             // The first request asks for whatever follows the seed. If that gets no answer, a
             // second request targets a fixed OID under the printer MIB as a fallback.
-            v.Add(new Variable(seed.Id));
+            variables.Add(new Variable(seed.Id));
 
-            var v1 = new List<Variable>();
-            v1.Add(new Variable(new ObjectIdentifier(".1.3.6.1.2.1.43.11.1.1.6.1.1")));
+            var fallbackVariables = new List<Variable>();
+            fallbackVariables.Add(new Variable(new ObjectIdentifier(Constants.OID_SCAN_ALTERNATIVE)));
 
             var community = new OctetString(Helpers.Community);
-            int m_Timeout = Helpers.ScanTimeout;
+            int timeout = Helpers.ScanTimeout;
 
             try
             {
@@ -278,20 +278,20 @@ namespace eXplorer.Core
                 {
                     // With non-repeaters 0 and max-repetitions set to Retry, the bulk request may
                     // return up to that many variables. Only the first is used.
-                    response = new GetBulkRequestMessage(RequestCounter.NextId, VersionCode.V2, community, 0, Helpers.Retry, v).GetResponse(m_Timeout, endpoint);
+                    response = new GetBulkRequestMessage(RequestCounter.NextId, VersionCode.V2, community, 0, Helpers.Retry, variables).GetResponse(timeout, endpoint);
 
                     if (response == null)
                     {
-                        response = new GetBulkRequestMessage(RequestCounter.NextId, VersionCode.V2, community, 0, Helpers.Retry, v1).GetResponse(m_Timeout, endpoint);
+                        response = new GetBulkRequestMessage(RequestCounter.NextId, VersionCode.V2, community, 0, Helpers.Retry, fallbackVariables).GetResponse(timeout, endpoint);
                     }
                 }
                 else
                 {
-                    response = new GetNextRequestMessage(RequestCounter.NextId, VersionCode.V1, community, v).GetResponse(m_Timeout, endpoint);
+                    response = new GetNextRequestMessage(RequestCounter.NextId, VersionCode.V1, community, variables).GetResponse(timeout, endpoint);
 
                     if (response == null)
                     {
-                        response = new GetNextRequestMessage(RequestCounter.NextId, VersionCode.V1, community, v1).GetResponse(m_Timeout, endpoint);
+                        response = new GetNextRequestMessage(RequestCounter.NextId, VersionCode.V1, community, fallbackVariables).GetResponse(timeout, endpoint);
                     }
                 }
 
